@@ -1,0 +1,126 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Cytazo.Apps.Helpers;
+using Cytazo.Apps.Models;
+using Cytazo.Apps.Utils;
+using Cytazo.Apps.Views;
+using Xamarin.Forms;
+
+namespace Cytazo.Apps.ViewModels
+{
+    /// <summary>
+    /// Shows favourite sessions ordered by start time and grouped under one header per local
+    /// calendar day; rebuilds whenever a "FavouriteAdded" message arrives.
+    /// </summary>
+    public class FavouritesSessionsViewModel : ViewModelBase
+    {
+        public Command ItemSelectedCommand;
+
+        ObservableCollection<GroupedActivities> _sortedActivities;
+        
+        public Color GroupedHeaderBgColor { get; set; }
+
+        public Color GroupedHeaderTextColor { get; set; }
+
+        public FavouritesSessionsViewModel()
+        {
+            SortedActivities = new ObservableCollection<GroupedActivities>();
+            ItemSelectedCommand = new Command(o => { ItemSelected((ConferenceActivity)o); });
+
+            GroupedHeaderBgColor = Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderBackgroundColor);
+            GroupedHeaderTextColor = Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderTextColor);
+
+            Render();
+
+            MessagingCenter.Subscribe<SessionView>(this, "FavouriteAdded", s => { Render(); });
+        }
+
+        public ObservableCollection<GroupedActivities> SortedActivities { get; set; }
+
+        private async void Render()
+        {
+            // The list is built off the UI thread into a separate field, then handed to the bound
+            // property on the main thread so the view only sees a finished collection.
+            await Task.Run(() => UpdateList()).ContinueWith(s => Device.BeginInvokeOnMainThread(() => UpdateUI()));
+        }
+
+        private void UpdateUI()
+        {
+            SortedActivities = _sortedActivities;
+            OnPropertyChanged(nameof(SortedActivities));
+            
+            // Cleared after publishing; when there are no favourites UpdateList leaves it null, so
+            // the bound list becomes null rather than keeping stale groups.
+            _sortedActivities = null;
+        }
+
+        private void UpdateList()
+        {
+            if (App.Context.CurrentConference != null)
+            {
+                var activities = App.Context.CurrentConference.Activities.Where(x => x.IsFavourite);
+
+                if (!activities.Any())
+                {
+                    return;
+                }
+
+                _sortedActivities = new ObservableCollection<GroupedActivities>();
+                // Sorting before grouping keeps both the day headers and the sessions within each
+                // day in start-time order.
+                foreach (var g in activities.OrderBy(a => a.StartTime))
+                {
+                    // Reset on every rebuild so names are not appended twice; speaker ids with no
+                    // matching speaker are skipped.
+                    g.BySpeakers = "";
+                    foreach (var item in g.SpeakerIdsKey)
+                    {
+                        var speaker = App.Context.CurrentConference.Speakers.Where(c => c.SpeakerId == item.SpeakerId).FirstOrDefault();
+                        if (speaker != null)
+                        g.BySpeakers += speaker.FullName + ", ";
+                    }
+                    // Drops the trailing ", " separator, e.g. "Ann, Bob, " becomes "Ann, Bob".
+                    if (g.BySpeakers.Length > 0)
+                    g.BySpeakers = g.BySpeakers.Substring(0, g.BySpeakers.Length - 2);
+
+                    // Day headers use local time, so a session near midnight UTC can fall under a
+                    // different day than its stored offset suggests.
+                    string title = g.StartTime.LocalDateTime.ToString("MMMM dd");
+                    var h = _sortedActivities.FirstOrDefault(x => x.Title == title);
+                    if (h == null)
+                    {
+                        _sortedActivities.Add(new GroupedActivities { Title = title });
+                        h = _sortedActivities.Last();
+                    }
+                    h.Add(g);
+                }
+
+            }
+        }
+
+        private async void ItemSelected(ConferenceActivity activity)
+        {
+            await App.Context.NavigateToPage(new SessionView(activity));
+        }
+
+        /// <summary>
+        /// Must be called to stop further renders for this instance after the page goes away.
+        /// </summary>
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<SessionView>(this, "FavouriteAdded");
+        }
+
+        public class GroupedActivities : ObservableCollection<ConferenceActivity>
+        {
+
+            public Color GroupedHeaderBgColor { get { return Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderBackgroundColor); } }
+
+            public Color GroupedHeaderTextColor { get { return Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderTextColor); } }
+
+            public string Title { get; set; }
+        }
+    }
+}

@@ -1,0 +1,235 @@
+using System.Collections.Generic;
+using Cytazo.Apps.Models;
+using System.Collections.ObjectModel;
+using Xamarin.Forms;
+using System.Linq;
+using Cytazo.Apps.Views;
+using Cytazo.Apps.Interfaces;
+using Cytazo.Apps.Helpers;
+using System;
+using System.Windows.Input;
+using System.Threading.Tasks;
+
+namespace Cytazo.Apps.ViewModels
+{
+
+
+    /// <summary>
+    /// Builds the agenda grouped by day, honouring the "ShowPassedActivities" application property.
+    /// </summary>
+    public class SessionsViewModel : Helpers.ViewModelBase
+    {
+
+        /// <summary>
+        /// One agenda group; Title is the day label used as the group header.
+        /// </summary>
+        public class GroupedActivities : ObservableCollection<ConferenceActivity>
+        {
+            public string Title { get; set; }
+
+            public Color GroupedHeaderBgColor
+            {
+                // The colour is read from the current conference style each time it is requested.
+                get { return Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderBackgroundColor); }
+            }
+
+            public Color GroupedHeaderTextColor
+            {
+                get { return Color.FromHex(App.Context.CurrentConference.Style.GroupedHeaderTextColor); }
+            }
+
+        }
+
+
+
+        public Conference Conference { get; set; }
+
+        public List<Models.ConferenceActivity> Activities { get; set; }
+
+        public List<Models.ConferenceActivity> ActivitiesWithSpeakers { get; set; }
+
+        int _c;
+        public Color GroupedHeaderBgColor { get; set; }
+
+        public Color GroupedHeaderTextColor { get; set; }
+
+        public ICommand ItemSelectedCommand;
+
+        public new int C
+        {
+            get
+            {
+                return _c;
+            }
+            set
+            {
+                _c = value;
+                OnPropertyChanged("C");
+            }
+        }
+
+        ObservableCollection<GroupedActivities> _sortedActivities;
+        public ObservableCollection<GroupedActivities> SortedActivities { get; set; }
+        /// <summary>
+        /// Reads Properties["ShowPassedActivities"] with an indexer, so the key must exist before
+        /// the view model is created.
+        /// </summary>
+        public SessionsViewModel()
+        {
+            C = 0;
+            _sortedActivities = new ObservableCollection<GroupedActivities>();
+
+            Render(Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]));
+
+            ItemSelectedCommand = new Command(o => { ItemSelected((ConferenceActivity)o); });
+
+            // Both messages rebuild the list using the current value of the filter setting.
+            MessagingCenter.Subscribe<ViewModelBase>(this, "QuestionAvailable", (s) => {
+                Render(Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]));
+            });
+
+
+			MessagingCenter.Subscribe<SessionsView>(this, "FilterPassed", (s) => {
+				Render(Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]));
+			});
+
+        }
+
+        /// <summary>
+        /// The list is built on a worker thread and UpdateUI then runs on the main thread. Both
+        /// steps share the _sortedActivities field between them.
+        /// </summary>
+        async void Render(bool showPassed)
+        {
+            await Task.Run(() =>
+            {
+                UpdateList(showPassed);
+            }).ContinueWith((s) => {
+
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    UpdateUI();
+                });
+            });
+
+
+        }
+
+        private void UpdateList(bool showPassed)
+        {
+
+            if (App.Context.CurrentConference != null)
+            {
+                
+                Conference = App.Context.CurrentConference;
+                // Starts a new collection, so each render replaces every group rather than
+                // appending.
+                _sortedActivities = new ObservableCollection<GroupedActivities>();
+                var temp = Conference.Activities;
+
+                if(!showPassed)
+                {
+                    // Keeps only sessions whose end time is still in the future, ordered by start
+                    // time.
+                    temp = Conference.Activities
+                        .Where(x => x.EndTime.ToLocalTime() > DateTime.Now.ToLocalTime())
+                        .OrderBy(a => a.StartTime).ToList();
+                }
+                else
+                    temp = Conference.Activities.OrderBy(a => a.StartTime).ToList();
+                
+                foreach (var activity in temp)
+                {
+
+                    // Reset before the names are built so that repeated renders do not keep adding
+                    // to the string.
+                    activity.BySpeakers = "";
+
+                    foreach (var item in activity.SpeakerIdsKey)
+                    {
+                        var s = App.Context.CurrentConference.Speakers
+                        .Where(c => c.SpeakerId == item.SpeakerId)
+                        .FirstOrDefault();
+                        // Speaker ids with no matching speaker are skipped.
+                        if (s != null)
+                            activity.BySpeakers += s.FullName + ", ";
+                    }
+
+
+                    if (activity.BySpeakers.Length > 0)
+                    {
+                        // Drops the trailing ", ", so "A, B, " becomes "A, B".
+                        activity.BySpeakers = activity.BySpeakers.Substring(0, activity.BySpeakers.Length - 2);
+                    }
+
+                    // Groups by local calendar day, for example "March 05". Because the input is
+                    // sorted, the groups appear in date order.
+                    var title = activity.StartTime.LocalDateTime.ToString("MMMM dd");
+
+                    var r = _sortedActivities.Where(x => x.Title == title).FirstOrDefault();
+                    if (r == null)
+                    {
+                        _sortedActivities.Add(new GroupedActivities() { Title = title });
+                        r = _sortedActivities.Last();
+                    }
+                   r.Add(activity);
+
+
+
+                }
+
+
+            }
+
+        }
+
+
+        /// <summary>
+        /// Publishes the collection built by UpdateList, then clears the field so the next render
+        /// starts from a new one.
+        /// </summary>
+        private void UpdateUI()
+        {
+            // Both lists come from every activity and ignore the passed-session filter.
+            ActivitiesWithSpeakers = App.Context.CurrentConference.Activities
+                .Where(x => x.SpeakerIdsKey.Count > 0).ToList();
+            Activities = App.Context.CurrentConference.Activities;
+            OnPropertyChanged("Activities");
+            OnPropertyChanged("ActivitiesWithSpeakers");
+
+            SortedActivities = _sortedActivities;
+            OnPropertyChanged("SortedActivities");
+
+            _sortedActivities = null;
+            
+            DependencyService.Get<IDialogService>().HideLoading();
+        }
+
+        private async void ItemSelected(ConferenceActivity activity)
+        {
+            SessionView view = null;
+            // The session page is constructed off the UI thread, and navigation waits for it to be
+            // built.
+            await Task.Run(() =>
+            {
+                view = new SessionView(activity);
+            });
+
+
+            await App.Context.NavigateToPage(view);
+
+
+        }
+
+ 
+        /// <summary>
+        /// Unsubscribes from both messages; without this call the handlers stay registered.
+        /// </summary>
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<ViewModelBase>(this, "QuestionAvailable");
+            MessagingCenter.Unsubscribe<SessionsView>(this, "FilterPassed");
+        }
+
+    }
+}

@@ -1,0 +1,35 @@
+using Cytazo.Apps.Interfaces;
+
+namespace Cytazo.Apps.Droid.Notifications
+{
+    /// <summary>
+    /// No-op implementation of IPushService. Registration actually goes through
+    /// PushHandlerService.Subscribe and Unregister.
+    /// </summary>
+    public class PushService : IPushService
+    {
+        public event ReceivedNotification ReceivedNotification;
+
+        public PushService()
+        {
+
+        }
+
+        public void ProcessNotifications()
+        {
+            
+        }
+
+        public void Register(string[] tags)
+        {
+           
+        }
+
+        public void Unregister()
+        {
+        }
+    }
+
+ 
+
+}

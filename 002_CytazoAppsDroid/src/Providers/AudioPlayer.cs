@@ -1,0 +1,25 @@
+using Android.Media;
+using Cytazo.Apps.Interfaces;
+using Xamarin.Forms;
+
+namespace Cytazo.Apps.Droid.Providers
+{
+    internal class AudioPlayer : IAudioPlayer
+    {
+        /// <summary>
+        /// Each call creates a new player and plays the click sound; both methods use the same
+        /// sound.
+        /// </summary>
+        public void PlayClick()
+        {
+            var player = MediaPlayer.Create(Forms.Context, Resource.Raw.Click_sound);
+            player.Start();
+        }
+
+        public void PlayNotification()
+        {
+            var player = MediaPlayer.Create(Forms.Context, Resource.Raw.Click_sound);
+            player.Start();
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Timers;
+using Cytazo.Apps.Interfaces;
+
+namespace Cytazo.Apps.Droid.Providers
+{
+    /// <summary>
+    /// Repeating timer that raises TimerElapsed on a thread pool thread at a fixed interval in
+    /// seconds.
+    /// </summary>
+    public class NativeTimer : INativeTimer
+    {
+        private Timer _t;
+        private int _timeInSeconds;
+
+        public event EventHandler<EventArgs> TimerElapsed;
+
+        public NativeTimer()
+        {
+
+        }
+
+        /// <summary>
+        /// Restarts with the last interval; nothing happens if the timer was never started or was
+        /// stopped.
+        /// </summary>
+        public void ResetTimer()
+        {
+            if (_t != null)
+            {
+                _t.Dispose();
+                StartTimer(_timeInSeconds);
+            }
+        }
+
+        public void StartTimer(int timeInSeconds)
+        {
+            // Zero means the default of 5 seconds, that is 5000 milliseconds.
+            if (timeInSeconds == 0)
+            {
+                timeInSeconds = 5;
+            }
+
+            _timeInSeconds = timeInSeconds;
+
+            // Starting again without stopping replaces the old timer while it keeps running.
+            _t = new Timer(timeInSeconds * 1000); 
+
+            _t.Elapsed += _t_Elapsed;
+
+            _t.Enabled = true;
+
+        }
+
+        void _t_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            TimerElapsed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void StopTimer()
+        {
+            if (_t != null)
+            {
+                _t.Elapsed -= _t_Elapsed;
+                _t.Stop();
+                _t.Dispose();
+                _t = null;
+            }
+        }
+    }
+}

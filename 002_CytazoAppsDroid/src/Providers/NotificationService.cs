@@ -1,0 +1,14 @@
+using Cytazo.Apps.Interfaces;
+
+namespace Cytazo.Apps.Droid.Providers
+{
+    public class NotificationService : INotificationService
+    {
+        /// <summary>
+        /// Local notifications are not shown on this platform; calls have no effect.
+        /// </summary>
+        public void LocalNotification(string title, string message)
+        {
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using Android.OS;
+using Android.Gms.Maps.Model;
+using Cytazo.Apps;
+using Cytazo.Apps.Droid;
+using Cytazo.Apps.Droid.Renderers;
+using Xamarin.Forms;
+using Android.Gms.Maps;
+using Xamarin.Forms.Maps.Android;
+
+
+[assembly: ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.CustomMap), typeof(DisposeMapRenderer))]
+
+namespace Cytazo.Apps.Droid.Renderers
+{
+    public class DisposeMapRenderer : MapRenderer
+    {
+public DisposeMapRenderer()
+{}
+
+ /// <summary>
+ /// Runs the MapView through its pause and destroy lifecycle calls before disposing it.
+ /// </summary>
+ protected override void Dispose(bool disposing)
+        {
+            (Control as MapView).OnPause();
+            (Control as MapView).OnDestroy();
+            (Control as MapView).Dispose();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Android.Graphics;
+using Cytazo.Apps.Views.CustomViews;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Cytazo.Apps.Droid.Renderers
+{
+    public class UnderscoreLabelRenderer : LabelRenderer
+    {
+        public UnderscoreLabelRenderer()
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
+        {
+            base.OnElementChanged(e);
+
+            // Underlines the native text view through its paint flags, replacing any flags it had.
+            var label = (UnderScoreLabel)Element;
+            Control.PaintFlags = PaintFlags.UnderlineText;
+        }
+    }
+}
