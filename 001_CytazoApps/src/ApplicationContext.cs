@@ -86,7 +86,7 @@ namespace Cytazo.Apps
 			_signalR = new SignalRService ();
 			Storage = StorageHelper.Create ();
 
-			Api = new ConferenceApi ("https://events-api.example/");
+			Api = new ConferenceApi (System.Environment.GetEnvironmentVariable ("EVENTS_API_URL") ?? "https://events-api.example/");
 
 			// A resumed app gets a fresh SignalR connection; the old one is stopped first so two
 			// hubs never relay the same messages.
@@ -147,7 +147,7 @@ namespace Cytazo.Apps
 			return action;
 		}
 
-		public async Task<bool> DisplayAlet(string title, string message, string ok, string cancel)
+		public async Task<bool> DisplayAlet(string title, string message, string ok, string cancel = null)
 		{
 			// With no cancel text a one-button alert is shown and the result is always true.
 			if (string.IsNullOrEmpty (cancel)) {

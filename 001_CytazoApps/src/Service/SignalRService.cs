@@ -29,7 +29,7 @@ namespace Cytazo.Apps.Service
 		/// </summary>
 		async void StartConnection()
 		{
-			connection = new HubConnection ("https://events-notify.example/");
+			connection = new HubConnection (System.Environment.GetEnvironmentVariable ("EVENTS_NOTIFY_URL") ?? "https://events-notify.example/");
 			connection.EnsureReconnecting ();
 			connection.StateChanged += Connection_StateChanged;
 

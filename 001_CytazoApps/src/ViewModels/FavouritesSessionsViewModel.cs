@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cytazo.Apps.Helpers;
 using Cytazo.Apps.Models;
-using Cytazo.Apps.Utils;
 using Cytazo.Apps.Views;
 using Xamarin.Forms;
 

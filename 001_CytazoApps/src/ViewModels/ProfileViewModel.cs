@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Cytazo.Apps.Interfaces;
-using Cytazo.Apps.Services;
 using Newtonsoft.Json;
 using Cytazo.Apps.Models;
 using Plugin.Media;

@@ -6,7 +6,6 @@ using Cytazo.Apps.Helpers;
 using Cytazo.Apps.Models;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using Cytazo.Apps.Pages;
 using Cytazo.Apps.Interfaces;
 using Cytazo.Apps.Views;
 

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace Cytazo.Apps.Views
 {
 	using Cytazo.Apps.Helpers;
-	using Cytazo.Apps.Services.NavigationService;
 	using Cytazo.Apps.ViewModels;
 	using Cytazo.Apps.Models;
 

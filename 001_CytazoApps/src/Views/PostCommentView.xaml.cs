@@ -1,15 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Cytazo.Apps.Model.Connection;
 
 using Cytazo.Apps.ViewModels;
-using Cytazo.Apps.Model.Data;
 
 using System;
 using System.Threading.Tasks;
 
-using Cytazo.Apps.Model.Utils;
 
 namespace Cytazo.Apps.Views
 {

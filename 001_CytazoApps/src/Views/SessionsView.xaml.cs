@@ -1,7 +1,5 @@
 using System;
 using System.Net.Http;
-using Cytazo.Apps.Common;
-using Cytazo.Apps.ConnectedServices.Providers;
 using Cytazo.Apps.Interfaces;
 using Cytazo.Apps.Models;
 using Cytazo.Apps.ViewModels;

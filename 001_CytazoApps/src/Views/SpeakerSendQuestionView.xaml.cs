@@ -1,7 +1,5 @@
-using Cytazo.Apps.Controls;
 using Cytazo.Apps.Helpers;
 using Cytazo.Apps.Models;
-using Cytazo.Apps.Services;
 using Cytazo.Apps.ViewModels;
 using Microsoft.AspNet.SignalR.Client;
 using System;

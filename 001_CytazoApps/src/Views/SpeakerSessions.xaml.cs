@@ -1,5 +1,4 @@
 using Cytazo.Apps.Models;
-using Cytazo.Apps.Services;
 using Cytazo.Apps.ViewModels;
 using Xamarin.Forms;
 

@@ -1,5 +1,6 @@
 using Cytazo.Apps.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Notifications.PushService))]
 namespace Cytazo.Apps.Droid.Notifications
 {
     /// <summary>

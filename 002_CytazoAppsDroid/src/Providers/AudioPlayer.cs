@@ -2,6 +2,7 @@ using Android.Media;
 using Cytazo.Apps.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.AudioPlayer))]
 namespace Cytazo.Apps.Droid.Providers
 {
     internal class AudioPlayer : IAudioPlayer

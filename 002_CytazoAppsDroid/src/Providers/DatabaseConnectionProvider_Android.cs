@@ -4,6 +4,7 @@ using Cytazo.Apps.Interfaces;
 using SQLite.Net;
 using SQLite.Net.Platform.XamarinAndroid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.DatabaseConnectionProvider_Android))]
 namespace Cytazo.Apps.Droid.Providers
 {
     /// <summary>

@@ -3,6 +3,7 @@ using AndroidHUD;
 using Cytazo.Apps.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.DialogService_Droid))]
 namespace Cytazo.Apps.Droid.Providers
 {
     internal class DialogService_Droid : IDialogService

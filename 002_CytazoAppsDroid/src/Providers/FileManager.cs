@@ -9,6 +9,7 @@ using System.IO;
 using System.Net;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.FileManager))]
 namespace Cytazo.Apps.Droid.Providers
 {
 

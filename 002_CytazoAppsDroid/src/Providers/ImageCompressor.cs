@@ -5,6 +5,7 @@ using Android.Graphics;
 using Android.Media;
 using Cytazo.Apps.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.ImageCompressor))]
 namespace Cytazo.Apps.Droid.Providers
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using Cytazo.Apps.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.NotificationService))]
 namespace Cytazo.Apps.Droid.Providers
 {
     public class NotificationService : INotificationService

@@ -6,6 +6,7 @@ using LinqToTwitter;
 using System.Threading.Tasks;
 using Cytazo.Apps.Models;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cytazo.Apps.Droid.Providers.TwitterService))]
 namespace Cytazo.Apps.Droid.Providers
 {
 

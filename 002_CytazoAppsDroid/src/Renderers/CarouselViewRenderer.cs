@@ -10,7 +10,9 @@ using View = Android.Views.View;
 using Timer = System.Timers.Timer;
 using Cytazo.Apps.Views.CustomViews;
 using Android.Views.Animations;
+using CarouselView = Cytazo.Apps.Views.CustomViews.CarouselView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.CarouselView), typeof(Cytazo.Apps.Droid.Renderers.CarouselViewRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     public class CarouselViewRenderer : ViewRenderer<Xamarin.Forms.ScrollView, Android.Widget.ScrollView>

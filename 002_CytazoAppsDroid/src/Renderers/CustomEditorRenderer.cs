@@ -5,6 +5,7 @@ using Cytazo.Apps.Views.CustomViews;
 using Android.Graphics.Drawables;
 using Android.Views;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.CustomEditor), typeof(Cytazo.Apps.Droid.Renderers.CustomEditorRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     public class CustomEditorRenderer : EditorRenderer

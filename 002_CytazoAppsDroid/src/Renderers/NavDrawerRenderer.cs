@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.RootPage), typeof(Cytazo.Apps.Droid.Renderers.NavDrawerRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     public class NavDrawerRenderer : Xamarin.Forms.Platform.Android.AppCompat.MasterDetailPageRenderer

@@ -8,6 +8,7 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using Cytazo.Apps.Views;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.ApplicationView), typeof(Cytazo.Apps.Droid.Renderers.NavigationPageRendererC))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     public class NavigationPageRendererC : Xamarin.Forms.Platform.Android.AppCompat.NavigationPageRenderer

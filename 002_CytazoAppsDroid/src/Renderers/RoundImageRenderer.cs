@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.RoundCachedImage), typeof(Cytazo.Apps.Droid.Renderers.RoundImageRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     using System;

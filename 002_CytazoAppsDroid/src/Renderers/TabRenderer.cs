@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.ColoredTabbedPage), typeof(Cytazo.Apps.Droid.Renderers.TabRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
 	using Android.App;

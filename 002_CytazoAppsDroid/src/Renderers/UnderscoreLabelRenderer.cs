@@ -3,6 +3,7 @@ using Cytazo.Apps.Views.CustomViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.UnderScoreLabel), typeof(Cytazo.Apps.Droid.Renderers.UnderscoreLabelRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
     public class UnderscoreLabelRenderer : LabelRenderer

@@ -1,0 +1,9 @@
+namespace Cytazo.Apps.Interfaces
+{
+	public interface IAudioPlayer
+	{
+		void PlayClick();
+
+		void PlayNotification();
+	}
+}

@@ -1,0 +1,7 @@
+namespace Cytazo.Apps.Interfaces
+{
+	public interface IDatabaseConnectionProvider
+	{
+		SQLite.Net.SQLiteConnectionWithLock GetConnection();
+	}
+}

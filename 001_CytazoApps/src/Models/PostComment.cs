@@ -1,0 +1,7 @@
+namespace Cytazo.Apps.Models
+{
+	public class PostComment
+	{
+		public string Comment { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Cytazo.Apps.Models
+{
+	public enum QARating
+	{
+		None,
+		Up,
+		Down
+	}
+}

@@ -1,0 +1,10 @@
+namespace Cytazo.Apps.Models
+{
+	public enum QuestionType
+	{
+		Undefined,
+		SingleAnswer,
+		MultiAnswer,
+		TextAnswer
+	}
+}

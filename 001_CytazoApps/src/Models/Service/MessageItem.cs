@@ -1,0 +1,9 @@
+namespace Cytazo.Apps.Models.Service
+{
+	/// <summary>
+	/// Sender type of the "RegisterPush" message.
+	/// </summary>
+	public class MessageItem
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Cytazo.Apps.Models.Service
+{
+	public class RatingObject
+	{
+		public int Rating { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Cytazo.Apps.Models
+{
+	public class SocialAlternative
+	{
+		public SocialTarget TargetType { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Cytazo.Apps.Models
+{
+	public enum SocialTarget
+	{
+		Facebook,
+		Twitter,
+		Linkedin,
+		Scan
+	}
+}

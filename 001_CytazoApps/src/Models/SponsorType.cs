@@ -1,0 +1,10 @@
+namespace Cytazo.Apps.Models
+{
+	public enum SponsorType
+	{
+		Undefined,
+		Silver,
+		Gold,
+		Platinum
+	}
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Cytazo.Apps.Views.CustomViews
+{
+    /// <summary>
+    /// A label the platform renderer underlines.
+    /// </summary>
+    public class UnderScoreLabel : Label
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cytazo.Apps.Views.SocialViews
+{
+    public class LinkedinLoginView : SocialLoginView
+    {
+        public LinkedinLoginView() : base("LinkedIn")
+        {
+        }
+    }
+}
