@@ -43,7 +43,7 @@ namespace Cytazo.Apps.ViewModels
 
         private void UpdateList()
         {
-            // Nothing is built unless both the current conference and this Conference are set.
+            this.Conference = App.Context.CurrentConference;
             if (App.Context.CurrentConference != null && this.Conference != null)
             {
                 this.SortedActivities = new ObservableCollection<GroupedActivities>(

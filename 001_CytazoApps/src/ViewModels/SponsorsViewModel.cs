@@ -33,6 +33,7 @@ namespace Cytazo.Apps.ViewModels
             ItemSelectedCommand = new Command<Sponsor>(ItemTapped);
             this.SortedSponsors = new List<GroupedSponsors>();
             this.Sponsors = new List<Sponsor>();
+            RenderList();
         }
 
         private async void ItemTapped(Sponsor sponsor)
@@ -45,10 +46,6 @@ namespace Cytazo.Apps.ViewModels
             }
         }
 
-        /// <summary>
-        /// Nothing in this class calls RenderList, so SortedSponsors stays empty until something
-        /// invokes it.
-        /// </summary>
         private void RenderList()
         {
             
