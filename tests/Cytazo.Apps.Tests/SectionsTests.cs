@@ -66,7 +66,7 @@ namespace Cytazo.Apps.Tests
 				Assert.Equal("@bob", tweets[0].SubtitleDisplay);
 				Assert.True(tweets[0].HasImage);
 				Assert.Equal("https://example.com/ann.png", tweets[1].Image);
-				Assert.Contains("cytazodev", vm.TweetHeader);
+				Assert.Equal("Tweets - #cytazodev", vm.TweetHeader);
 				Until(() => vm.NoUpcoming && vm.NoAnnouncements, "no upcoming favourites and no announcements");
 				Assert.Contains("No upcoming favourites...", Texts(home));
 
