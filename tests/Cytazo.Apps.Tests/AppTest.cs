@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Cytazo.Apps.Droid;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
+using Microsoft.AspNet.SignalR.Client;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
@@ -27,12 +28,14 @@ namespace Cytazo.Apps.Tests
 		protected static readonly string Url = StartServer();
 		protected static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Url) };
 		static int _accounts;
+		static DateTime _syncDone;
 
 		protected AppTest()
 		{
 			Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("cytazo-home").FullName);
 			Platform.Alerts.Clear();
 			Platform.ActionSheets.Clear();
+			Android.App.Application.Crashes.Clear();
 		}
 
 		// Event 1 of the server's sample, moved so that session 10 runs now, 11 is tomorrow and 12 the day after;
@@ -71,7 +74,30 @@ namespace Cytazo.Apps.Tests
 		/// <summary>Starts the app as Android does: its MainLauncher activity.</summary>
 		protected static void Launch()
 		{
+			Stop();
 			Android.App.Application.Launch(typeof(SplashActivity).Assembly);
+			if (Application.Current.MainPage is RootPage)
+				_syncDone = DateTime.Now.AddSeconds(7);
+		}
+
+		/// <summary>
+		/// The app launched before stops as a closed app does, so that only one app hears the hub and the
+		/// messages: its own event sync (six seconds after a start with a stored event) has run, its hub
+		/// connection has finished starting and is stopped, and its activity, App and context unsubscribe.
+		/// </summary>
+		static void Stop()
+		{
+			var context = App.Context;
+			if (context == null)
+				return;
+			var end = DateTime.Now.AddSeconds(10);
+			while ((DateTime.Now < _syncDone || context._signalR.connection?.State == ConnectionState.Connecting) && DateTime.Now < end)
+				Thread.Sleep(100);
+			foreach (var activity in Android.App.Application.Activities)
+				MessagingCenter.Unsubscribe<Models.Service.MessageItem, string[]>(activity, "RegisterPush");
+			MessagingCenter.Unsubscribe<Service.SignalRService>(Application.Current, "SyncEvent");
+			MessagingCenter.Unsubscribe<Helpers.ViewModelBase>(context, "EventResumed");
+			context._signalR.Dispose();
 		}
 
 		protected static T OnMain<T>(Func<T> func) => Device.InvokeOnMainThreadAsync(func).Result;
@@ -176,11 +202,10 @@ namespace Cytazo.Apps.Tests
 
 		public void Dispose()
 		{
-			// The app of this test stops: its hub connection closes and its activity no longer takes push messages.
-			foreach (var activity in Android.App.Application.Activities)
-				MessagingCenter.Unsubscribe<Models.Service.MessageItem, string[]>(activity, "RegisterPush");
-			App.Context?._signalR?.Dispose();
+			Stop();
 			Android.App.Application.PauseCurrent();
+			// What reached the main thread unhandled would have closed the app.
+			Assert.Empty(Android.App.Application.Crashes);
 		}
 	}
 }

@@ -123,7 +123,8 @@ namespace Cytazo.Apps.Tests
 			var qanda = (QandAView)all.Parent;
 			var mine = (MyQuestionsView)qanda.Children[1];
 			Assert.True(mine.FindByName<Label>("noQuestions").IsVisible);
-			OnMain(() => { var fab = all.FindByName<FloatingActionButtonView>("fab"); fab.Clicked(fab, EventArgs.Empty); });
+			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(all.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
+			OnMain(() => fab.PerformClick());
 			var ask = ViewModel<AskQuestionViewModel>(Page<AskQuestionView>());
 			var text = "Tabs? " + Guid.NewGuid();
 			OnMain(() => ask.Question = text);

@@ -9,6 +9,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using AndroidHUD;
+using Cytazo.Apps.Droid.Renderers;
 using Cytazo.Apps.Models;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
@@ -238,8 +239,9 @@ namespace Cytazo.Apps.Tests
 			var stored = Faq().Count;
 			Assert.Equal((stored == 0, stored > 0, stored), (vm.NoQuestions, vm.ShowList, vm.Questions.Count));
 
-			var fab = qa.FindByName<FloatingActionButtonView>("fab");
-			OnMain(() => fab.Clicked(fab, EventArgs.Empty));
+			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(qa.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
+			Until(() => fab.Visibility == Android.Views.ViewStates.Visible, "the button shown");
+			OnMain(() => fab.PerformClick());
 			var ask = Page<AskQuestionView>();
 			var send = ask.ToolbarItems.Single(t => t.Text == "Send").Command;
 			var shown = AndHUD.Shown.Count;

@@ -10,6 +10,7 @@ using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using Android.Content;
 using AndroidHUD;
+using Cytazo.Apps.Droid.Renderers;
 using Cytazo.Apps.Models;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
@@ -66,6 +67,10 @@ namespace Cytazo.Apps.Tests
 			Tap(all.ItemSelectedCommand, activity);
 			return Until(() => Shown is SessionView page && page.ViewModel.Activity.ActivityId == id ? page : null, "the page of session " + id);
 		}
+
+		// The native button the renderer drew for the page's fab.
+		static Android.Support.Design.Widget.FloatingActionButton Fab(Page page)
+			=> ((FloatingActionButtonViewRenderer)Platform.GetRenderer(page.FindByName<FloatingActionButtonView>("fab")))?.Control;
 
 		static void Activate(ToolbarItem item) => OnMain(() => ((IMenuItemController)item).Activate());
 
@@ -306,7 +311,8 @@ namespace Cytazo.Apps.Tests
 			Assert.True(Call(HttpMethod.Post, Url(single), token, Answer(single)).IsSuccessStatusCode); // answered from another device
 
 			var page = OpenSession(13);
-			OnMain(() => { var fab = page.FindByName<FloatingActionButtonView>("fab"); fab.Clicked(fab, EventArgs.Empty); });
+			var fab = Until(() => Fab(page)?.Visibility == Android.Views.ViewStates.Visible ? Fab(page) : null, "the button shown");
+			OnMain(() => fab.PerformClick());
 			var available = Page<AvailableQuestionsView>();
 			var questions = ViewModel<AvailableQuestionsViewModel>(available);
 			var list = ((StackLayout)available.Content).Children.OfType<ListView>().Single();
@@ -378,7 +384,9 @@ namespace Cytazo.Apps.Tests
 
 			var page = OpenSession(11);
 			Activate(Star(page));
-			OnMain(() => { var fab = page.FindByName<FloatingActionButtonView>("fab"); fab.Clicked(fab, EventArgs.Empty); });
+			// No question is open yet: the button is hidden, tapped here to watch the list open one.
+			var fab = Until(() => Fab(page)?.Visibility == Android.Views.ViewStates.Gone ? Fab(page) : null, "the button hidden");
+			OnMain(() => fab.PerformClick());
 			var questions = ViewModel<AvailableQuestionsViewModel>(Page<AvailableQuestionsView>());
 			Assert.Empty(Until(() => questions.Questions, "the open questions"));
 			WaitForHub();

@@ -148,6 +148,13 @@ namespace Android.Content.Res
 		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 	}
 
+	public class ColorStateList : Java.Lang.Object
+	{
+		public int DefaultColor { get; private set; }
+
+		public static ColorStateList ValueOf(Android.Graphics.Color color) => new ColorStateList { DefaultColor = color };
+	}
+
 	// The app's assets: its Assets folder, copied beside the program.
 	public class AssetManager : Java.Lang.Object
 	{

@@ -1,4 +1,4 @@
-// Stands in for the Android support libraries (v4 notifications, v7 AppCompat and Toolbar, Design TabLayout).
+// Stands in for the Android support libraries (v4 notifications, v7 AppCompat and Toolbar, Design TabLayout and FloatingActionButton).
 using System;
 using System.Collections.Concurrent;
 using Android.Content;
@@ -111,5 +111,19 @@ namespace Android.Support.Design.Widget
 		public Color SelectedTabIndicatorColor { get; private set; }
 
 		public void SetSelectedTabIndicatorColor(Color color) => SelectedTabIndicatorColor = color;
+	}
+
+	public class FloatingActionButton : Android.Widget.ImageView
+	{
+		public FloatingActionButton(Context context) : base(context)
+		{
+		}
+
+		public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
+		public int RippleColor { get; set; }
+
+		public void Show() => Visibility = Android.Views.ViewStates.Visible;
+
+		public void Hide() => Visibility = Android.Views.ViewStates.Gone;
 	}
 }

@@ -27,8 +27,17 @@ namespace Android.Views
 		public LayerType LayerType { get; private set; }
 		public Drawable Background { get; private set; }
 		public Color BackgroundColor { get; private set; }
+		public ViewStates Visibility { get; set; }
 
 		public event EventHandler<TouchEventArgs> Touch;
+		public event EventHandler Click;
+
+		// A tap on the view, as the user's finger would give: true when a click handler ran.
+		public bool PerformClick()
+		{
+			Click?.Invoke(this, EventArgs.Empty);
+			return Click != null;
+		}
 
 		public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
 
@@ -125,7 +134,8 @@ namespace Android.Views
 	public enum ViewStates
 	{
 		Visible = 0,
-		Invisible = 4
+		Invisible = 4,
+		Gone = 8
 	}
 }
 
