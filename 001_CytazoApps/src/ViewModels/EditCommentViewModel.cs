@@ -7,38 +7,20 @@ using Cytazo.Apps.Models;
 namespace Cytazo.Apps.ViewModels
 {
     /// <summary>
-    /// Edits one of the user's own comments and hands the edited comment to the session page.
+    /// Edits one of the user's own comments and hands the edited comment to the session page; the
+    /// page shows the same writer and session as the post page.
     /// </summary>
-    public class EditCommentViewModel : ViewModelBase
+    public class EditCommentViewModel : PostCommentViewModel
     {
         int _activityId;
         string _commentId;
 
-        public string CommentText { get; set; }
-        public Command SendCommand { get; set; }
-        public string ProfileImageSource { get; set; }
-        public string Name { get; set; }
-        public string SessionTitle { get; set; }
-
-        public EditCommentViewModel(int activityId, string sessionTitle, string comment, string commentId)
+        public EditCommentViewModel(int activityId, string sessionTitle, string comment, string commentId) : base(activityId, sessionTitle)
         {
             SendCommand = new Command(SendComment);
             _activityId = activityId;
             _commentId = commentId;
-            SessionTitle = sessionTitle;
             CommentText = comment;
-
-            ProfileImageSource = App.Context.CurrentUser.AvatarUrl;
-            if (string.IsNullOrEmpty(ProfileImageSource))
-            {
-                ProfileImageSource = "Avatar.png";
-            }
-
-            Name = App.Context.CurrentUser.Name;
-            if (string.IsNullOrEmpty(Name))
-            {
-                Name = App.Context.CurrentUser.Email;
-            }
         }
 
         private async void SendComment()
