@@ -83,7 +83,7 @@ namespace Cytazo.Apps.Tests
 		/// <summary>
 		/// The app launched before stops as a closed app does, so that only one app hears the hub and the
 		/// messages: its own event sync (six seconds after a start with a stored event) has run, its hub
-		/// connection has finished starting and is stopped, and its activity, App and context unsubscribe.
+		/// connection has connected and is stopped, and its activity, App and context unsubscribe.
 		/// </summary>
 		static void Stop()
 		{
@@ -91,7 +91,7 @@ namespace Cytazo.Apps.Tests
 			if (context == null)
 				return;
 			var end = DateTime.Now.AddSeconds(10);
-			while ((DateTime.Now < _syncDone || context._signalR.connection?.State == ConnectionState.Connecting) && DateTime.Now < end)
+			while ((DateTime.Now < _syncDone || context._signalR.connection is { State: not ConnectionState.Connected }) && DateTime.Now < end)
 				Thread.Sleep(100);
 			foreach (var activity in Android.App.Application.Activities)
 				MessagingCenter.Unsubscribe<Models.Service.MessageItem, string[]>(activity, "RegisterPush");
