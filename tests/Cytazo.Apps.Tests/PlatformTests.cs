@@ -83,11 +83,22 @@ namespace Cytazo.Apps.Tests
 			var sessionPage = Page<SpeakerSession>();
 			var session = ViewModel<SpeakerSessionViewModel>(sessionPage);
 			Assert.True(sessionPage.FindByName<Button>("questionButton").IsVisible);
-			Tap(session.AskQuestionCommand);
-			Assert.IsType<SpeakerAskQuestionViewModel>(Page<SpeakerAddQuestionView>().BindingContext);
-			Show(() => App.Context.PopPage());
+			foreach (var question in new[] { "Coffee or tea?", "Lunch?" })
+			{
+				Tap(session.AskQuestionCommand);
+				var add = Page<SpeakerAddQuestionView>();
+				OnMain(() =>
+				{
+					All(add).OfType<Editor>().Single().Text = question;
+					foreach (var (entry, text) in All(add).OfType<Entry>().Zip(new[] { "Coffee", "", "Tea", " " }))
+						entry.Text = text;
+					((IMenuItemController)add.ToolbarItems.Single(t => t.Text == "Send")).Activate();
+				});
+				Page<SpeakerSession>();
+			}
+			Assert.Equal(new[] { "Coffee or tea?", "Lunch?" }, App.Context.SpeakerQuestions.Select(q => q.Question));
+			Assert.Equal(new[] { "Coffee", "Tea" }, App.Context.SpeakerQuestions[0].Alternatives.Select(a => a.Alternative));
 
-			Page<SpeakerSession>();
 			Tap(session.ViewQuestionsCommand);
 			var questions = ViewModel<SpeakerQuestionsViewModel>(Page<SpeakerQuestionsView>());
 			Tap(questions.QuestionTappedCommand, questions.Questions.Single());

@@ -1,3 +1,4 @@
+using System.Linq;
 using Cytazo.Apps.Helpers;
 using Cytazo.Apps.Interfaces;
 using Xamarin.Forms;
@@ -26,6 +27,15 @@ namespace Cytazo.Apps.ViewModels
 
         private async void SendQuestion()
         {
+            App.Context.SpeakerQuestions.Add(new SpeakerQuestion
+            {
+                Question = QuestionText,
+                Alternatives = new[] { Alternative1, Alternative2, Alternative3, Alternative4 }
+                    .Where(a => !string.IsNullOrWhiteSpace(a))
+                    .Select(a => new SpeakerQuestionAlternative { Alternative = a }).ToList()
+            });
+
+            await App.Context.PopPage();
         }
     }
 }
