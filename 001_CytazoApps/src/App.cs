@@ -28,7 +28,14 @@ namespace Cytazo.Apps
 			Context = new ApplicationContext ();
 			new BackgroundService ();
 
-			MessagingCenter.Subscribe<SignalRService> (this, "SyncEvent", async (s) => await SyncEvent ());
+			// A question the hub names that the event didn't hold is shown once the sync has taken the new event.
+			MessagingCenter.Subscribe<SignalRService> (this, "SyncEvent", async (s) => {
+				var conference = Context.CurrentConference;
+				await SyncEvent ();
+				if (Context.CurrentConference != conference) {
+					MessagingCenter.Send (new ViewModelBase (), "QuestionAvailable");
+				}
+			});
 
 			if (Context.CurrentUser != null && Context.CurrentConference != null) {
 				MainPage = new RootPage ();

@@ -395,8 +395,10 @@ namespace Cytazo.Apps.Tests
 			Until(() => questions.Questions.Any(q => q.ActivityQuestionForAudienceId == 101), "question 101 in the open list");
 			Assert.DoesNotContain(questions.Questions, q => q.ActivityQuestionForAudienceId == 102);
 
-			var added = (int)Json(Call(HttpMethod.Post, "admin/events/1/activities/13/questions", null, new { Question = "New?", Type = 3, Alternatives = new object[0] }))["ActivityQuestionForAudienceId"];
-			var synced = Until(() => App.Context.CurrentConference.Activities.Single(a => a.ActivityId == 13).Questions.Any(q => q.ActivityQuestionForAudienceId == added) ? App.Context.CurrentConference : null, "the synced event");
+			// A question the app doesn't know: the event is synced, and the open list shows it.
+			var added = (int)Json(Call(HttpMethod.Post, "admin/events/1/activities/11/questions", null, new { Question = "New?", Type = 3, Alternatives = new object[0] }))["ActivityQuestionForAudienceId"];
+			Until(() => questions.Questions.Any(q => q.ActivityQuestionForAudienceId == added), "the new question in the open list");
+			var synced = App.Context.CurrentConference;
 			Assert.Equal("Cytazo Dev Days", synced.Title);
 			Assert.True(synced.Activities.Single(a => a.ActivityId == 11).IsFavourite);
 		}
