@@ -170,6 +170,11 @@ namespace Cytazo.Apps.Tests
 				var vm = LogIn(Account());
 				OnMain(() => vm.ConferenceId = "1");
 				Tap(vm.DownloadConferenceCommand);
+				var first = Page<CreateProfileView>();
+				Alert("Welcome new user!");
+				OnMain(() => first.Navigation.PopAsync()).Wait();
+				Shows("setConferenceLayout");
+				Tap(vm.DownloadConferenceCommand);
 				var page = Page<CreateProfileView>();
 				Alert("Welcome new user!");
 				var profile = ViewModel<CreateProfileViewModel>(page);
@@ -191,6 +196,7 @@ namespace Cytazo.Apps.Tests
 				Assert.Equal(("Robin Newcomer", "Cytazo", "Tester", url), ((string)server["Name"], (string)server["Company"], (string)server["Title"], (string)server["AvatarUrl"]));
 				var stored = App.Context.Storage.GetItems<CytazoUser>().Single();
 				Assert.Equal(("Robin Newcomer", "Cytazo", "Tester", url), (stored.Name, stored.Company, stored.Title, stored.AvatarUrl));
+				Assert.Single(Open<ProfileView>("You").FindByName<ListView>("confList").ItemsSource.Cast<Conference>());
 			}
 			finally
 			{

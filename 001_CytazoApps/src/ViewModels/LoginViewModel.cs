@@ -191,6 +191,8 @@ namespace Cytazo.Apps.ViewModels
             {
                 user.Conferences = new List<Conference>();
             }
+            // A second download of the same event replaces its entry.
+            user.Conferences.RemoveAll(c => c.EventId == conference.EventId);
             user.Conferences.Add(conference);
             App.Context.CurrentConference = conference;
             App.Context.ConferenceId = conference.EventId;
