@@ -120,10 +120,11 @@ public static class Program
 		});
 
 		app.MapGet("api/events/{id:int}/users", (int id, HttpRequest r) => {
-			if (s.User(r) == null)
+			// The other visitors: every account but the one that asks.
+			if (s.User(r) is not { } me)
 				return unauthorized;
 			lock (s.Lock)
-				return s.Events.ContainsKey(id) ? Results.Json(s.Users.Select(u => u.Json()).ToList()) : Results.NotFound();
+				return s.Events.ContainsKey(id) ? Results.Json(s.Users.Where(u => u != me).Select(u => u.Json()).ToList()) : Results.NotFound();
 		});
 
 		const string activity = "api/events/{id:int}/activities/{aid:int}";

@@ -26,13 +26,14 @@ namespace Cytazo.Apps.Tests
 	public abstract class AppTest : IDisposable
 	{
 		protected static readonly string Url = StartServer();
-		protected static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Url) };
+		protected static HttpClient Http;
 		static int _accounts;
 		static DateTime _syncDone;
 
 		protected AppTest()
 		{
 			Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("cytazo-home").FullName);
+			PointAt(Url);
 			Platform.Alerts.Clear();
 			Platform.ActionSheets.Clear();
 			Android.App.Application.Crashes.Clear();
@@ -62,13 +63,24 @@ namespace Cytazo.Apps.Tests
 			conference["Activities"].AsArray().Add(passed);
 			var file = Path.Combine(Directory.CreateTempSubdirectory("cytazo-server").FullName, "events.json");
 			File.WriteAllText(file, events.ToJsonString());
+			return StartServer(file);
+		}
 
+		/// <summary>A new events server from the file, which the app and Http then call; the next test returns to the shared one.</summary>
+		protected static string StartServer(string file)
+		{
 			var server = EventsServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--events", file });
 			server.StartAsync().Wait();
 			var url = server.Urls.First() + "/";
+			PointAt(url);
+			return url;
+		}
+
+		static void PointAt(string url)
+		{
 			Environment.SetEnvironmentVariable("EVENTS_API_URL", url);
 			Environment.SetEnvironmentVariable("EVENTS_NOTIFY_URL", url);
-			return url;
+			Http = new HttpClient { BaseAddress = new Uri(url) };
 		}
 
 		/// <summary>Starts the app as Android does: its MainLauncher activity.</summary>

@@ -194,13 +194,22 @@ namespace Cytazo.Apps.Tests
 		[Fact]
 		public void Visitors_are_grouped_by_letter_without_nameless_users_and_a_failure_is_said()
 		{
-			var bea = Named("bea Lowercase");
-			var nameless = Token(Account()).UserId;
+			// A server of its own, where the attendee is at first the only one.
+			StartServer(Path.Combine(AppContext.BaseDirectory, "events.json"));
 			Enter();
+			var alone = Open<VisitorsView>("Visitors");
+			var vm = ViewModel<VisitorsViewModel>(alone);
+			Until(() => !vm.SpinnerLoading, "the visitors' download");
+			Assert.Contains("No other visitor has updated their profile yet :(", Texts(alone));
+
+			var bea = Named("bea Lowercase");
+			var carl = Named("Carl Other");
+			Account();
 			var token = App.Context.CurrentUser.Token;
 			OnMain(() => App.Context.CurrentUser.Token = "expired");
+			Open<InformationView>("Information");
 			var visitors = Open<VisitorsView>("Visitors");
-			var vm = ViewModel<VisitorsViewModel>(visitors);
+			vm = ViewModel<VisitorsViewModel>(visitors);
 			Until(() => !vm.SpinnerLoading, "the visitors' download");
 			Assert.Contains("Failed to download visitors...", Texts(visitors));
 
@@ -210,13 +219,7 @@ namespace Cytazo.Apps.Tests
 			vm = ViewModel<VisitorsViewModel>(visitors);
 			Until(() => !vm.LoadingVisitors, "the visitors");
 			var groups = OnMain(() => Find<ListView>(visitors).ItemsSource.Cast<VisitorsViewModel.GroupedVisitors>().ToList());
-			var titles = groups.Select(g => g.Title).ToList();
-			Assert.Equal(titles.OrderBy(t => t), titles);
-			Assert.Equal(titles.Distinct(), titles);
-			Assert.All(groups, g => Assert.All(g, u => Assert.Equal(g.Title, u.Name.Substring(0, 1).ToUpper())));
-			Assert.Contains(groups.Single(g => g.Title == "B"), u => u.Id == bea);
-			Assert.Contains(groups.Single(g => g.Title == "A"), u => u.Id == App.Context.CurrentUser.UserId);
-			Assert.DoesNotContain(groups.SelectMany(g => g), u => u.Id == nameless);
+			Assert.Equal(new[] { ("B", bea), ("C", carl) }, groups.SelectMany(g => g.Select(u => (g.Title, u.Id))));
 		}
 
 		[Fact]
