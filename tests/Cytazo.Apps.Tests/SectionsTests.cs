@@ -233,7 +233,7 @@ namespace Cytazo.Apps.Tests
 		}
 
 		[Fact]
-		public void QandA_lists_the_questions_asks_one_and_votes_it_up()
+		public void QandA_lists_the_questions_and_asks_one()
 		{
 			Enter();
 			var qa = Open<AllQuestionsView>("Q & A");
@@ -257,16 +257,15 @@ namespace Cytazo.Apps.Tests
 			Page<AllQuestionsView>();
 			Until(() => vm.ShowList && vm.Questions[0].Model.Question == question, "the new question on top");
 			Assert.Contains(Faq(), q => (string)q["Question"] == question);
-			Tap(vm.Questions[0].UpVoteCommand);
-			Assert.Equal(1, vm.Questions[0].Rating);
 		}
 
 		[Fact]
 		public void QandA_failure_offers_Retry_and_votes_follow_their_rules()
 		{
 			Enter();
-			var question = "Where is lunch? " + Guid.NewGuid();
+			var (question, other) = ("Where is lunch? " + Guid.NewGuid(), "Where is dinner? " + Guid.NewGuid());
 			Send(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = question });
+			Send(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = other });
 			var token = App.Context.CurrentUser.Token;
 			OnMain(() => App.Context.CurrentUser.Token = "expired");
 			var qa = Open<AllQuestionsView>("Q & A");
@@ -278,13 +277,17 @@ namespace Cytazo.Apps.Tests
 			Tap(Find<Button>(qa).Command);
 			var item = Until(() => vm.ShowList ? vm.Questions.FirstOrDefault(q => q.Model.Question == question) : null, "the questions after Retry");
 
-			var votes = new List<(int, QARating)>();
-			foreach (var vote in new[] { item.DownVoteCommand, item.UpVoteCommand, item.UpVoteCommand, item.DownVoteCommand, item.UpVoteCommand })
+			// The row's up arrow, rating and down arrow.
+			var row = Row(qa, item);
+			var votes = new List<(string, Color, Color)>();
+			foreach (var arrow in new[] { row[5], row[3], row[3], row[5], row[5], row[3] })
 			{
-				Tap(vote);
-				votes.Add((item.Rating, item.RatingState));
+				Tap(((TapGestureRecognizer)arrow.GestureRecognizers.Single()).Command);
+				votes.Add(OnMain(() => (row[4].Text, row[3].TextColor, row[5].TextColor)));
 			}
-			Assert.Equal(new[] { (0, QARating.None), (1, QARating.Up), (1, QARating.Up), (0, QARating.Down), (1, QARating.Up) }, votes);
+			var (accent, grey) = (Color.FromHex(App.Context.CurrentConference.Style.Accent1), Color.FromHex("#66000000"));
+			Assert.Equal(new[] { ("0", grey, grey), ("1", accent, grey), ("1", accent, grey), ("0", grey, accent), ("0", grey, accent), ("1", accent, grey) }, votes);
+			Assert.Equal("0", Row(qa, vm.Questions.Single(q => q.Model.Question == other))[4].Text);
 		}
 
 		[Fact]
@@ -372,6 +375,18 @@ namespace Cytazo.Apps.Tests
 				File.WriteAllText(file, (string)content);
 			return file;
 		}
+
+		/// <summary>The page's floating button as its renderer shows it, once shown.</summary>
+		static Android.Support.Design.Widget.FloatingActionButton Fab(Page page)
+		{
+			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(page.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
+			return Until(() => fab.Visibility == Android.Views.ViewStates.Visible ? fab : null, "the button shown");
+		}
+
+		/// <summary>The labels of the question's row, as the list shows it.</summary>
+		static List<Label> Row(AllQuestionsView page, QuestionItemViewModel item) => Until(() =>
+			((ITemplatedItemsView<Cell>)page.FindByName<ListView>("QuestionList")).TemplatedItems
+				.Where(c => c.BindingContext == item).Select(c => Descendants(((ViewCell)c).View).OfType<Label>().ToList()).FirstOrDefault(), "the row");
 
 		static IEnumerable<Element> Descendants(Element element)
 			=> element.LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
