@@ -242,8 +242,7 @@ namespace Cytazo.Apps.Tests
 			var stored = Faq().Count;
 			Assert.Equal((stored == 0, stored > 0, stored), (vm.NoQuestions, vm.ShowList, vm.Questions.Count));
 
-			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(qa.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
-			Until(() => fab.Visibility == Android.Views.ViewStates.Visible, "the button shown");
+			var fab = Fab(qa);
 			OnMain(() => fab.PerformClick());
 			var ask = Page<AskQuestionView>();
 			var send = ask.ToolbarItems.Single(t => t.Text == "Send").Command;
@@ -300,23 +299,29 @@ namespace Cytazo.Apps.Tests
 			Assert.Equal(("Pat Profile", App.Context.CurrentUser.Email, "Avatar.png"), (vm.Name, vm.Email, vm.ProfileImageSource));
 			Assert.Equal(new[] { "Cytazo Dev Days" }, you.FindByName<ListView>("confList").ItemsSource.Cast<Conference>().Select(c => c.Title));
 
-			var edit = you.FindByName<Label>("editIos").GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command;
-			Tap(edit);
+			var fab = Fab(you);
+			Action edit = () => OnMain(() => fab.PerformClick());
+			edit();
 			Until(() => vm.EditMode, "edit mode");
+			Assert.Equal("Done_Check.png", you.FindByName<FloatingActionButtonView>("fab").ImageName);
 			var entries = Descendants(you).OfType<Entry>().ToDictionary(e => e.Placeholder);
 			OnMain(() => entries["Name"].Text = "");
 			var shown = AndHUD.Shown.Count;
-			Tap(edit);
+			edit();
 			Until(() => AndHUD.Shown.Skip(shown).Any(h => h.IsToast && h.Status == "Name is missing"), "the missing name refused");
 			Assert.True(vm.EditMode);
 
 			OnMain(() => { entries["Name"].Text = "Pat Renamed"; entries["Company"].Text = "Contoso"; entries["Title"].Text = "Developer"; });
-			Tap(edit);
+			edit();
 			Until(() => !vm.EditMode, "the profile saved");
+			Assert.Equal("EditIcon.png", you.FindByName<FloatingActionButtonView>("fab").ImageName);
 			var user = App.Context.CurrentUser.UserId;
 			Assert.Equal("Pat Renamed", App.Context.Storage.GetItem<CytazoUser>(App.Context.CurrentUser.UserDbId).Name);
 			var profile = Until(() => Profile(user) is { } p && (string)p["Title"] == "Developer" ? p : null, "the profile on the server");
 			Assert.Equal(("Pat Renamed", "Contoso"), ((string)profile["Name"], (string)profile["Company"]));
+			Launch();
+			vm = ViewModel<ProfileViewModel>(you = Open<ProfileView>("You"));
+			Assert.Equal(("Pat Renamed", "Contoso", "Developer"), (vm.Name, vm.Company, vm.Title));
 
 			Environment.SetEnvironmentVariable("CYTAZO_PHOTO_FILE", photo);
 			try

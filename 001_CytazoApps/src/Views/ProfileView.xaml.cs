@@ -34,9 +34,9 @@ namespace Cytazo.Apps.Views
 			clear.Text = "Logout";
 			ToolbarItems.Add(clear);
 
-			// On iOS the floating button toggles editing; elsewhere a tap on the editIos label
+			// On Android the floating button toggles editing; elsewhere a tap on the editIos label
 			// does.
-			if (Device.OS == TargetPlatform.iOS)
+			if (Device.OS == TargetPlatform.Android)
 			{
 				SetupFabClicked();
 			}
@@ -72,7 +72,7 @@ namespace Cytazo.Apps.Views
 
 			if (_editProfile)
 			{
-				if (Device.OS == TargetPlatform.iOS)
+				if (Device.OS == TargetPlatform.Android)
 				{
 					fab.ImageName = "Done_Check.png";
 				}
@@ -87,7 +87,7 @@ namespace Cytazo.Apps.Views
 			{
 				if (_vm.IsOkToSave())
 				{
-					if (Device.OS == TargetPlatform.iOS)
+					if (Device.OS == TargetPlatform.Android)
 					{
 						fab.ImageName = "EditIcon.png";
 					}
@@ -130,7 +130,7 @@ namespace Cytazo.Apps.Views
 		{
 			base.OnAppearing();
 
-			if (Device.OS == TargetPlatform.iOS)
+			if (Device.OS == TargetPlatform.Android)
 			{
 				MessagingCenter.Send<ViewModelBase, bool>(new ViewModelBase(), "SetNavShadow", true);
 
