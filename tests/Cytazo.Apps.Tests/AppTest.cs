@@ -10,9 +10,13 @@ using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using Android.Support.Design.Widget;
+using Android.Views;
 using Cytazo.Apps.Droid;
+using Cytazo.Apps.Droid.Renderers;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
+using Cytazo.Apps.Views.CustomViews;
 using Microsoft.AspNet.SignalR.Client;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -184,12 +188,7 @@ namespace Cytazo.Apps.Tests
 		{
 			var account = Account();
 			if (name != null)
-			{
-				var token = Token(account);
-				var profile = new HttpRequestMessage(HttpMethod.Post, $"api/account/{token.UserId}/profile/") { Content = JsonContent.Create(new { Name = name }) };
-				profile.Headers.Add("Authorization", "Bearer " + token.AccessToken);
-				Assert.True(Http.Send(profile).IsSuccessStatusCode);
-			}
+				Named(name, account);
 			var vm = LogIn(account);
 			OnMain(() => vm.ConferenceId = "1");
 			Tap(vm.DownloadConferenceCommand);
@@ -202,6 +201,37 @@ namespace Cytazo.Apps.Tests
 			var json = JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
 			return ((string)json["userId"], (string)json["access_token"]);
 		}
+
+		/// <summary>A request to the server, as the attendee whose token it is sends it.</summary>
+		protected static HttpResponseMessage Call(HttpMethod method, string url, string token = null, object body = null)
+		{
+			var request = new HttpRequestMessage(method, url) { Content = body == null ? null : JsonContent.Create(body) };
+			if (token != null)
+				request.Headers.Add("Authorization", "Bearer " + token);
+			return Http.Send(request);
+		}
+
+		protected static JsonNode Json(HttpResponseMessage response)
+		{
+			Assert.True(response.IsSuccessStatusCode, response.StatusCode.ToString());
+			return JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+		}
+
+		/// <summary>The account's name set through the server, as the attendee's own device does.</summary>
+		protected static (string UserId, string AccessToken) Named(string name, (string Email, string Password) account)
+		{
+			var token = Token(account);
+			Json(Call(HttpMethod.Post, $"api/account/{token.UserId}/profile/", token.AccessToken, new { Name = name }));
+			return token;
+		}
+
+		protected static JsonNode Profile(string userId) => JsonNode.Parse(Http.GetStringAsync($"api/account/{userId}/profile/").Result);
+
+		protected static IEnumerable<Element> All(Element element) => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+
+		/// <summary>The native button that the renderer drew for the page's fab, once it is shown (or in the state asked).</summary>
+		protected static FloatingActionButton Fab(Page page, ViewStates state = ViewStates.Visible) => Until(() =>
+			((FloatingActionButtonViewRenderer)Platform.GetRenderer(page.FindByName<FloatingActionButtonView>("fab")))?.Control is { } fab && fab.Visibility == state ? fab : null, "the button " + state);
 
 		/// <summary>Opens a menu entry as a tap on it does.</summary>
 		protected static T Open<T>(string entry) where T : Page

@@ -37,9 +37,6 @@ namespace Cytazo.Apps.Tests
 			return path;
 		}
 
-		static IEnumerable<Element> All(Element element)
-			=> new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
-
 		static T Renderer<T>(Element element) where T : class => Until(() => Platform.GetRenderer((VisualElement)element) as T, typeof(T).Name);
 
 		static int Argb(string hex) => Xamarin.Forms.Platform.Android.ColorExtensions.ToAndroid(Color.FromHex(hex));
@@ -134,7 +131,7 @@ namespace Cytazo.Apps.Tests
 			var qanda = (QandAView)all.Parent;
 			var mine = (MyQuestionsView)qanda.Children[1];
 			Assert.True(mine.FindByName<Label>("noQuestions").IsVisible);
-			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(all.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
+			var fab = Fab(all);
 			OnMain(() => fab.PerformClick());
 			var ask = ViewModel<AskQuestionViewModel>(Page<AskQuestionView>());
 			var text = "Tabs? " + Guid.NewGuid();

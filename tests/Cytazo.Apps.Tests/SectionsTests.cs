@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using AndroidHUD;
-using Cytazo.Apps.Droid.Renderers;
 using Cytazo.Apps.Models;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
@@ -202,8 +200,8 @@ namespace Cytazo.Apps.Tests
 			Until(() => !vm.SpinnerLoading, "the visitors' download");
 			Assert.Contains("No other visitor has updated their profile yet :(", Texts(alone));
 
-			var bea = Named("bea Lowercase");
-			var carl = Named("Carl Other");
+			var bea = Named("bea Lowercase", Account()).UserId;
+			var carl = Named("Carl Other", Account()).UserId;
 			Account();
 			var token = App.Context.CurrentUser.Token;
 			OnMain(() => App.Context.CurrentUser.Token = "expired");
@@ -263,8 +261,8 @@ namespace Cytazo.Apps.Tests
 		{
 			Enter();
 			var (question, other) = ("Where is lunch? " + Guid.NewGuid(), "Where is dinner? " + Guid.NewGuid());
-			Send(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = question });
-			Send(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = other });
+			Json(Call(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = question }));
+			Json(Call(HttpMethod.Post, "api/events/1/faq", App.Context.CurrentUser.Token, new { Question = other }));
 			var token = App.Context.CurrentUser.Token;
 			OnMain(() => App.Context.CurrentUser.Token = "expired");
 			var qa = Open<AllQuestionsView>("Q & A");
@@ -304,7 +302,7 @@ namespace Cytazo.Apps.Tests
 			edit();
 			Until(() => vm.EditMode, "edit mode");
 			Assert.Equal("Done_Check.png", you.FindByName<FloatingActionButtonView>("fab").ImageName);
-			var entries = Descendants(you).OfType<Entry>().ToDictionary(e => e.Placeholder);
+			var entries = All(you).OfType<Entry>().ToDictionary(e => e.Placeholder);
 			OnMain(() => entries["Name"].Text = "");
 			var shown = AndHUD.Shown.Count;
 			edit();
@@ -381,25 +379,15 @@ namespace Cytazo.Apps.Tests
 			return file;
 		}
 
-		/// <summary>The page's floating button as its renderer shows it, once shown.</summary>
-		static Android.Support.Design.Widget.FloatingActionButton Fab(Page page)
-		{
-			var fab = Until(() => ((FloatingActionButtonViewRenderer)Platform.GetRenderer(page.FindByName<FloatingActionButtonView>("fab")))?.Control, "the button");
-			return Until(() => fab.Visibility == Android.Views.ViewStates.Visible ? fab : null, "the button shown");
-		}
-
 		/// <summary>The labels of the question's row, as the list shows it.</summary>
 		static List<Label> Row(AllQuestionsView page, QuestionItemViewModel item) => Until(() =>
 			((ITemplatedItemsView<Cell>)page.FindByName<ListView>("QuestionList")).TemplatedItems
-				.Where(c => c.BindingContext == item).Select(c => Descendants(((ViewCell)c).View).OfType<Label>().ToList()).FirstOrDefault(), "the row");
+				.Where(c => c.BindingContext == item).Select(c => All(((ViewCell)c).View).OfType<Label>().ToList()).FirstOrDefault(), "the row");
 
-		static IEnumerable<Element> Descendants(Element element)
-			=> element.LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
-
-		static T Find<T>(Page page) where T : Element => Descendants(page).OfType<T>().First();
+		static T Find<T>(Page page) where T : Element => All(page).OfType<T>().First();
 
 		/// <summary>The texts of the labels shown on the page (the label and all around it visible).</summary>
-		static List<string> Texts(Page page) => OnMain(() => Descendants(page).OfType<Label>()
+		static List<string> Texts(Page page) => OnMain(() => All(page).OfType<Label>()
 			.Where(l => { for (Element e = l; e != page; e = e.Parent) if (!((VisualElement)e).IsVisible) return false; return true; })
 			.Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)).ToList());
 
@@ -445,24 +433,6 @@ namespace Cytazo.Apps.Tests
 			sheet.SetResult(choice);
 		}
 
-		static string Named(string name)
-		{
-			var token = Token(Account());
-			Send(HttpMethod.Post, $"api/account/{token.UserId}/profile/", token.AccessToken, new { Name = name });
-			return token.UserId;
-		}
-
-		static HttpResponseMessage Send(HttpMethod method, string url, string token, object body = null)
-		{
-			var request = new HttpRequestMessage(method, url) { Content = body == null ? null : JsonContent.Create(body) };
-			request.Headers.Add("Authorization", "Bearer " + token);
-			var response = Http.Send(request);
-			Assert.True(response.IsSuccessStatusCode);
-			return response;
-		}
-
-		static JsonArray Faq() => JsonNode.Parse(Send(HttpMethod.Get, "api/events/1/faq", App.Context.CurrentUser.Token).Content.ReadAsStringAsync().Result).AsArray();
-
-		static JsonNode Profile(string userId) => JsonNode.Parse(Http.GetStringAsync($"api/account/{userId}/profile/").Result);
+		static JsonArray Faq() => Json(Call(HttpMethod.Get, "api/events/1/faq", App.Context.CurrentUser.Token)).AsArray();
 	}
 }

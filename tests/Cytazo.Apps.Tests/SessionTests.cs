@@ -6,11 +6,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using Android.Content;
 using AndroidHUD;
-using Cytazo.Apps.Droid.Renderers;
 using Cytazo.Apps.Models;
 using Cytazo.Apps.ViewModels;
 using Cytazo.Apps.Views;
@@ -32,27 +30,8 @@ namespace Cytazo.Apps.Tests
 
 		static string Comments(int activity) => $"api/events/1/activities/{activity}/comments";
 
-		static HttpResponseMessage Call(HttpMethod method, string url, string token = null, object body = null)
-		{
-			var request = new HttpRequestMessage(method, url) { Content = body == null ? null : JsonContent.Create(body) };
-			if (token != null)
-				request.Headers.Add("Authorization", "Bearer " + token);
-			return Http.Send(request);
-		}
-
-		static JsonNode Json(HttpResponseMessage response)
-		{
-			Assert.True(response.IsSuccessStatusCode, response.StatusCode.ToString());
-			return JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-		}
-
 		// Another attendee, acting through the server's API from their own device: their token.
-		static string Other(string name)
-		{
-			var token = Token(Account());
-			Assert.True(Call(HttpMethod.Post, $"api/account/{token.UserId}/profile/", token.AccessToken, new { Name = name }).IsSuccessStatusCode);
-			return token.AccessToken;
-		}
+		static string Other(string name) => Named(name, Account()).AccessToken;
 
 		// The Agenda entry shows the tabbed page's All tab.
 		static SessionsTabbedPage Agenda() => (SessionsTabbedPage)Open<SessionsView>("Agenda").Parent;
@@ -68,10 +47,6 @@ namespace Cytazo.Apps.Tests
 			return Until(() => Shown is SessionView page && page.ViewModel.Activity.ActivityId == id ? page : null, "the page of session " + id);
 		}
 
-		// The native button the renderer drew for the page's fab.
-		static Android.Support.Design.Widget.FloatingActionButton Fab(Page page)
-			=> ((FloatingActionButtonViewRenderer)Platform.GetRenderer(page.FindByName<FloatingActionButtonView>("fab")))?.Control;
-
 		static void Activate(ToolbarItem item) => OnMain(() => ((IMenuItemController)item).Activate());
 
 		static ToolbarItem Star(Page page) => page.ToolbarItems.Single(t => t.Text == "favorite");
@@ -84,8 +59,6 @@ namespace Cytazo.Apps.Tests
 			Assert.Equal(title, sheet.Title);
 			sheet.SetResult(button);
 		}
-
-		static IEnumerable<Element> All(Element element) => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 
 		// The arrow of a comment's row, as the list shows it.
 		static FontLabel Arrow(SessionView page, string commentId) => Until(() =>
@@ -311,7 +284,7 @@ namespace Cytazo.Apps.Tests
 			Assert.True(Call(HttpMethod.Post, Url(single), token, Answer(single)).IsSuccessStatusCode); // answered from another device
 
 			var page = OpenSession(13);
-			var fab = Until(() => Fab(page)?.Visibility == Android.Views.ViewStates.Visible ? Fab(page) : null, "the button shown");
+			var fab = Fab(page);
 			OnMain(() => fab.PerformClick());
 			var available = Page<AvailableQuestionsView>();
 			var questions = ViewModel<AvailableQuestionsViewModel>(available);
@@ -385,7 +358,7 @@ namespace Cytazo.Apps.Tests
 			var page = OpenSession(11);
 			Activate(Star(page));
 			// No question is open yet: the button is hidden, tapped here to watch the list open one.
-			var fab = Until(() => Fab(page)?.Visibility == Android.Views.ViewStates.Gone ? Fab(page) : null, "the button hidden");
+			var fab = Fab(page, Android.Views.ViewStates.Gone);
 			OnMain(() => fab.PerformClick());
 			var questions = ViewModel<AvailableQuestionsViewModel>(Page<AvailableQuestionsView>());
 			Assert.Empty(Until(() => questions.Questions, "the open questions"));

@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Json;
 using System.Net.Sockets;
-using System.Text.Json.Nodes;
 using AndroidHUD;
 using Cytazo.Apps.Helpers;
 using Cytazo.Apps.Models;
@@ -35,8 +33,6 @@ namespace Cytazo.Apps.Tests
 		}
 
 		static Registration PushFor(string userId) => NotificationHub.Registrations.FirstOrDefault(r => r.Tags.SequenceEqual(new[] { "user:" + userId, "1" }));
-
-		static JsonNode ServerProfile(string userId) => JsonNode.Parse(Http.GetStringAsync($"api/account/{userId}/profile").Result);
 
 		[Fact]
 		public void Start_shows_login_and_then_restores_the_stored_attendee_and_event()
@@ -124,10 +120,7 @@ namespace Cytazo.Apps.Tests
 		public void Download_conference_refuses_an_empty_or_unknown_id_then_stores_the_event_and_opens_RootPage()
 		{
 			var account = Account();
-			var token = Token(account);
-			var profile = new HttpRequestMessage(HttpMethod.Post, $"api/account/{token.UserId}/profile/") { Content = JsonContent.Create(new { Name = "Dana Download" }) };
-			profile.Headers.Add("Authorization", "Bearer " + token.AccessToken);
-			Assert.True(Http.Send(profile).IsSuccessStatusCode);
+			var token = Named("Dana Download", account);
 			var vm = LogIn(account);
 			var downloaded = 0;
 			MessagingCenter.Subscribe<ViewModelBase>(this, "ConferenceDownloaded", _ => downloaded++);
@@ -192,7 +185,7 @@ namespace Cytazo.Apps.Tests
 				OnMain(() => { profile.Name = "Robin Newcomer"; profile.Company = "Cytazo"; profile.Title = "Tester"; });
 				Tap(profile.SaveProfileCommand);
 				Until(() => Shown is SocialFeedView, "Home");
-				var server = ServerProfile(userId);
+				var server = Profile(userId);
 				Assert.Equal(("Robin Newcomer", "Cytazo", "Tester", url), ((string)server["Name"], (string)server["Company"], (string)server["Title"], (string)server["AvatarUrl"]));
 				var stored = App.Context.Storage.GetItems<CytazoUser>().Single();
 				Assert.Equal(("Robin Newcomer", "Cytazo", "Tester", url), (stored.Name, stored.Company, stored.Title, stored.AvatarUrl));
