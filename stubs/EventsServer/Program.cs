@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.StaticFiles;
 
 namespace EventsServer;
@@ -25,8 +24,6 @@ public static class Program
 		var s = new Store(app.Configuration["events"] ?? Environment.GetEnvironmentVariable("EVENTS_FILE") ?? Path.Combine(AppContext.BaseDirectory, "events.json"));
 		var hub = new Hub(app.Lifetime.ApplicationStopping);
 
-		// GetProfile joins the base URL and "/api/..." into a doubled slash.
-		app.Use((ctx, next) => { ctx.Request.Path = new PathString(Regex.Replace(ctx.Request.Path.Value ?? "", "/{2,}", "/")); return next(); });
 		app.UseRouting();
 		hub.Map(app);
 		var unauthorized = Results.Unauthorized();

@@ -113,6 +113,12 @@ namespace Cytazo.Apps.Tests
 				Assert.Equal(new[] { 10, 11, 12 }, Groups<SessionsViewModel.GroupedActivities>(list, 3).SelectMany(g => g).Select(a => a.ActivityId));
 				OnMain(() => toggle.IsToggled = true);
 				Groups<SessionsViewModel.GroupedActivities>(list, 4);
+				// Quick toggles overlap their renders; each render publishes its own whole list.
+				var renders = 0;
+				((SessionsViewModel)agenda.BindingContext).PropertyChanged += (s, e) => renders += e.PropertyName == "SortedActivities" ? 1 : 0;
+				OnMain(() => { for (var i = 0; i < 4; i++) toggle.IsToggled = !toggle.IsToggled; });
+				Until(() => renders == 4, "four renders");
+				Assert.Equal("Erik Berg, Sara Holm", Groups<SessionsViewModel.GroupedActivities>(list, 4).SelectMany(g => g).Single(a => a.ActivityId == 11).BySpeakers);
 				OnMain(() => Application.Current.MainPage.Navigation.PopModalAsync()).Wait();
 
 				TapRow(list, o => ((ConferenceActivity)o).ActivityId == 11);
@@ -132,6 +138,14 @@ namespace Cytazo.Apps.Tests
 			var agenda = Open<SessionsView>("Agenda");
 			Star(agenda, 11, 10);
 			var tabs = (SessionsTabbedPage)agenda.Parent;
+			// Quick taps on a star, off and on, overlap the favourites' renders; each publishes its own whole list.
+			TapRow(agenda.FindByName<ListView>("ActivitiesList"), o => ((ConferenceActivity)o).ActivityId == 10);
+			var session = Page<SessionView>();
+			var renders = 0;
+			((FavouriteSessionsView)tabs.Children[1]).ViewModel.PropertyChanged += (s, e) => renders++;
+			OnMain(() => { for (var i = 0; i < 4; i++) ((IMenuItemController)session.ToolbarItems.Single(t => t.Text == "favorite")).Activate(); });
+			Until(() => renders == 4, "four renders");
+			OnMain(() => session.Navigation.PopAsync()).Wait();
 
 			OnMain(() => tabs.CurrentPage = tabs.Children[1]);
 			var favourites = Page<FavouriteSessionsView>();
@@ -248,8 +262,13 @@ namespace Cytazo.Apps.Tests
 			Tap(send);
 			Until(() => AndHUD.Shown.Skip(shown).Any(h => h.IsToast && h.Status == "Question is empty"), "the empty question refused");
 
-			var question = "Is there coffee? " + Guid.NewGuid();
-			OnMain(() => ask.FindByName<Editor>("edit").Text = question);
+			// A question that the server refuses (401) is said to have failed, and the page stays.
+			var (question, token) = ("Is there coffee? " + Guid.NewGuid(), App.Context.CurrentUser.Token);
+			OnMain(() => { ask.FindByName<Editor>("edit").Text = question; App.Context.CurrentUser.Token = "expired"; });
+			Tap(send);
+			Until(() => AndHUD.Shown.Skip(shown).Any(h => h.IsToast && h.Status == "Error"), "the refused question said");
+			Assert.Same(ask, Shown);
+			OnMain(() => App.Context.CurrentUser.Token = token);
 			Tap(send);
 			Page<AllQuestionsView>();
 			Until(() => vm.ShowList && vm.Questions[0].Model.Question == question, "the new question on top");

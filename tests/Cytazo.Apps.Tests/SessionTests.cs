@@ -111,6 +111,14 @@ namespace Cytazo.Apps.Tests
 			Until(() => vm.Comments.Any(c => c.Id == mine && c.Comment == "My edited comment"), "my edited comment");
 			Assert.Equal("My edited comment", (string)Json(Call(HttpMethod.Get, Comments(10) + "/" + mine, bob))["Comment"]);
 
+			// A delete that the server refuses (401) is said to have failed, and the comment stays.
+			var token = App.Context.CurrentUser.Token;
+			OnMain(() => App.Context.CurrentUser.Token = "expired");
+			TapArrow(page, mine);
+			Choose("Your comment", "Delete");
+			Toast("Failed to delete");
+			Assert.Contains(vm.Comments, c => c.Id == mine);
+			OnMain(() => App.Context.CurrentUser.Token = token);
 			TapArrow(page, mine);
 			Choose("Your comment", "Delete");
 			Until(() => vm.Comments.All(c => c.Id != mine), "my comment deleted");

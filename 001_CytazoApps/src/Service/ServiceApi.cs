@@ -206,8 +206,7 @@ namespace Cytazo.Apps.Service
 
 				var json = await respons.Content.ReadAsStringAsync ();
 
-				// Only 500 returns false. A 201 returns true, and so does every other status that
-				// is not 500, through the final return.
+				// Only 201 returns true; 500 and every other status return false.
 				if (((int) respons.StatusCode) == 201) {
 					// 201, question was posted working.
 					return true;
@@ -224,7 +223,7 @@ namespace Cytazo.Apps.Service
 				return false;
 			}
 
-			return true;
+			return false;
 		}
 
 		internal async Task<System.Collections.Generic.List<Models.QAItem>> GetQuestions ()
@@ -351,7 +350,7 @@ namespace Cytazo.Apps.Service
 				var json = await respons.Content.ReadAsStringAsync ();
 				// The body is parsed before the status is checked, so a response body that is not
 				// JSON throws even when the status would have been an error.
-				res = JsonConvert.DeserializeObject<RegisterAccountResponse> (json);
+				res = JsonConvert.DeserializeObject<RegisterAccountResponse> (json) ?? new RegisterAccountResponse ();
 				// On 200 the parsed body is discarded and replaced by a new object that carries
 				// only Ok. On any other status the parsed body is kept and marked Error.
 				if (((int) respons.StatusCode) == 200) {
@@ -396,7 +395,7 @@ namespace Cytazo.Apps.Service
 				var json = await respons.Content.ReadAsStringAsync ();
 				// The body is deserialized whatever the status, so on failure the returned object
 				// holds whatever error fields the server sent.
-				res = JsonConvert.DeserializeObject<LoginResponse> (json);
+				res = JsonConvert.DeserializeObject<LoginResponse> (json) ?? new LoginResponse ();
 				if (((int) respons.StatusCode) == 200) {
 					// 200, user was logged in.
 					res.StatusCode = StatusCode.Ok;
@@ -420,8 +419,8 @@ namespace Cytazo.Apps.Service
 
 		protected async Task<User> GetProfile (string userId)
 		{
-			// This path begins with "/", so it is joined to _baseUrl without an added separator.
-			var url = _baseUrl + "/api/account/" + userId + "/profile/";
+			// Like the other _baseUrl paths, this one relies on _baseUrl ending with "/".
+			var url = _baseUrl + "api/account/" + userId + "/profile/";
 
 			HttpRequestMessage message = new HttpRequestMessage ();
 			message.Headers.Accept.Add (new MediaTypeWithQualityHeaderValue ("application/json"));
@@ -709,9 +708,8 @@ namespace Cytazo.Apps.Service
 				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
 
 
-				// Any completed response counts as deleted, whatever its status. Only an exception
-				// yields false.
-				return true;
+				// Only a success status counts as deleted.
+				return respons.IsSuccessStatusCode;
 			} catch (Exception) {
 				RenewHttpClient ();
 

@@ -53,8 +53,6 @@ namespace Cytazo.Apps.ViewModels
             question.MyQuestion = true;
 
             var response = await App.Context.Api.CreateFaq(question);
-            // On failure the loading indicator stays visible, because only the success path hides
-            // it.
             if (response)
             {
                 // Listeners subscribed to "NewQAItem" with ViewModelBase as sender receive the
@@ -65,6 +63,7 @@ namespace Cytazo.Apps.ViewModels
             }
             else
             {
+                DependencyService.Get<IDialogService>().HideLoading();
                 DependencyService.Get<IDialogService>().Toast("Error");
             }
         }

@@ -17,8 +17,6 @@ namespace Cytazo.Apps.ViewModels
     {
         public Command ItemSelectedCommand;
 
-        ObservableCollection<GroupedActivities> _sortedActivities;
-        
         public Color GroupedHeaderBgColor { get; set; }
 
         public Color GroupedHeaderTextColor { get; set; }
@@ -40,22 +38,20 @@ namespace Cytazo.Apps.ViewModels
 
         private async void Render()
         {
-            // The list is built off the UI thread into a separate field, then handed to the bound
-            // property on the main thread so the view only sees a finished collection.
-            await Task.Run(() => UpdateList()).ContinueWith(s => Device.BeginInvokeOnMainThread(() => UpdateUI()));
+            // Each render builds its own collection off the UI thread, then hands it to the bound
+            // property on the main thread so the view only sees a finished collection. With no
+            // favourites it stays empty, so no stale groups are kept.
+            var sortedActivities = new ObservableCollection<GroupedActivities>();
+            await Task.Run(() => UpdateList(sortedActivities)).ContinueWith(s => Device.BeginInvokeOnMainThread(() => UpdateUI(sortedActivities)));
         }
 
-        private void UpdateUI()
+        private void UpdateUI(ObservableCollection<GroupedActivities> sortedActivities)
         {
-            SortedActivities = _sortedActivities;
+            SortedActivities = sortedActivities;
             OnPropertyChanged(nameof(SortedActivities));
-            
-            // Cleared after publishing; when there are no favourites UpdateList leaves it null, so
-            // the bound list becomes null rather than keeping stale groups.
-            _sortedActivities = null;
         }
 
-        private void UpdateList()
+        private void UpdateList(ObservableCollection<GroupedActivities> sortedActivities)
         {
             if (App.Context.CurrentConference != null)
             {
@@ -66,32 +62,32 @@ namespace Cytazo.Apps.ViewModels
                     return;
                 }
 
-                _sortedActivities = new ObservableCollection<GroupedActivities>();
                 // Sorting before grouping keeps both the day headers and the sessions within each
                 // day in start-time order.
                 foreach (var g in activities.OrderBy(a => a.StartTime))
                 {
-                    // Reset on every rebuild so names are not appended twice; speaker ids with no
-                    // matching speaker are skipped.
-                    g.BySpeakers = "";
+                    // Built apart and set once, so names are not appended twice by repeated or
+                    // overlapping renders; speaker ids with no matching speaker are skipped.
+                    var bySpeakers = "";
                     foreach (var item in g.SpeakerIdsKey)
                     {
                         var speaker = App.Context.CurrentConference.Speakers.Where(c => c.SpeakerId == item.SpeakerId).FirstOrDefault();
                         if (speaker != null)
-                        g.BySpeakers += speaker.FullName + ", ";
+                        bySpeakers += speaker.FullName + ", ";
                     }
                     // Drops the trailing ", " separator, e.g. "Ann, Bob, " becomes "Ann, Bob".
-                    if (g.BySpeakers.Length > 0)
-                    g.BySpeakers = g.BySpeakers.Substring(0, g.BySpeakers.Length - 2);
+                    if (bySpeakers.Length > 0)
+                    bySpeakers = bySpeakers.Substring(0, bySpeakers.Length - 2);
+                    g.BySpeakers = bySpeakers;
 
                     // Day headers use local time, so a session near midnight UTC can fall under a
                     // different day than its stored offset suggests.
                     string title = g.StartTime.LocalDateTime.ToString("MMMM dd");
-                    var h = _sortedActivities.FirstOrDefault(x => x.Title == title);
+                    var h = sortedActivities.FirstOrDefault(x => x.Title == title);
                     if (h == null)
                     {
-                        _sortedActivities.Add(new GroupedActivities { Title = title });
-                        h = _sortedActivities.Last();
+                        sortedActivities.Add(new GroupedActivities { Title = title });
+                        h = sortedActivities.Last();
                     }
                     h.Add(g);
                 }

@@ -84,6 +84,7 @@ namespace Cytazo.Apps.ViewModels
             }
             catch (Exception)
             {
+                DependencyService.Get<IDialogService>().HideLoading();
                 DependencyService.Get<IDialogService>().Toast("Failed to post");
             }
         }

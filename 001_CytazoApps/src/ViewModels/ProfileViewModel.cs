@@ -214,15 +214,13 @@ namespace Cytazo.Apps.ViewModels
             // Show the lodaing
 			DependencyService.Get<IDialogService>().ShowLoading("Changing avatar...");
 
-			// The stream is read before the file is disposed on the next line.
-			string path = await DependencyService.Get<IImageCompressor>().MoveToUploadFolder(file.Path, file.GetStream());
-
-			file.Dispose();
-
-			
-			
 			try
 			{
+				// The stream is read before the file is disposed on the next line.
+				string path = await DependencyService.Get<IImageCompressor>().MoveToUploadFolder(file.Path, file.GetStream());
+
+				file.Dispose();
+
 				byte[] imageOptimized = await DependencyService.Get<IImageCompressor>().CompressProfileAvatar(path);
 				string imageUrl = await App.Context.Api.UploadAvatarImage(imageOptimized);
 
@@ -261,8 +259,7 @@ namespace Cytazo.Apps.ViewModels
         private async void PickPhoto()
         {
 
-			// Picking from the gallery is also skipped when no camera is available.
-			if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsPickPhotoSupported)
+			if (!CrossMedia.Current.IsPickPhotoSupported)
 			{
 				return;
 			}

@@ -107,6 +107,7 @@ namespace Cytazo.Apps.ViewModels
 
             }else
             {
+                DependencyService.Get<IDialogService>().HideLoading();
                 DependencyService.Get<IDialogService>().Toast("Error");
             }
         }

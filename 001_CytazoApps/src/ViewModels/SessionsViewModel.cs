@@ -68,7 +68,6 @@ namespace Cytazo.Apps.ViewModels
             }
         }
 
-        ObservableCollection<GroupedActivities> _sortedActivities;
         public ObservableCollection<GroupedActivities> SortedActivities { get; set; }
         /// <summary>
         /// Reads Properties["ShowPassedActivities"] with an indexer, so the key must exist before
@@ -77,7 +76,6 @@ namespace Cytazo.Apps.ViewModels
         public SessionsViewModel()
         {
             C = 0;
-            _sortedActivities = new ObservableCollection<GroupedActivities>();
 
             Render(Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]));
 
@@ -96,35 +94,35 @@ namespace Cytazo.Apps.ViewModels
         }
 
         /// <summary>
-        /// The list is built on a worker thread and UpdateUI then runs on the main thread. Both
-        /// steps share the _sortedActivities field between them.
+        /// The list is built on a worker thread and UpdateUI then runs on the main thread. Each
+        /// render hands its own collection from one step to the other.
         /// </summary>
         async void Render(bool showPassed)
         {
+            var sortedActivities = new ObservableCollection<GroupedActivities>();
             await Task.Run(() =>
             {
-                UpdateList(showPassed);
+                UpdateList(showPassed, sortedActivities);
             }).ContinueWith((s) => {
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    UpdateUI();
+                    UpdateUI(sortedActivities);
                 });
             });
 
 
         }
 
-        private void UpdateList(bool showPassed)
+        private void UpdateList(bool showPassed, ObservableCollection<GroupedActivities> sortedActivities)
         {
 
             if (App.Context.CurrentConference != null)
             {
                 
                 Conference = App.Context.CurrentConference;
-                // Starts a new collection, so each render replaces every group rather than
+                // Each render fills a new collection, so it replaces every group rather than
                 // appending.
-                _sortedActivities = new ObservableCollection<GroupedActivities>();
                 var temp = Conference.Activities;
 
                 if(!showPassed)
@@ -141,9 +139,9 @@ namespace Cytazo.Apps.ViewModels
                 foreach (var activity in temp)
                 {
 
-                    // Reset before the names are built so that repeated renders do not keep adding
+                    // Built apart and set once, so that repeated or overlapping renders do not add
                     // to the string.
-                    activity.BySpeakers = "";
+                    var bySpeakers = "";
 
                     foreach (var item in activity.SpeakerIdsKey)
                     {
@@ -152,25 +150,26 @@ namespace Cytazo.Apps.ViewModels
                         .FirstOrDefault();
                         // Speaker ids with no matching speaker are skipped.
                         if (s != null)
-                            activity.BySpeakers += s.FullName + ", ";
+                            bySpeakers += s.FullName + ", ";
                     }
 
 
-                    if (activity.BySpeakers.Length > 0)
+                    if (bySpeakers.Length > 0)
                     {
                         // Drops the trailing ", ", so "A, B, " becomes "A, B".
-                        activity.BySpeakers = activity.BySpeakers.Substring(0, activity.BySpeakers.Length - 2);
+                        bySpeakers = bySpeakers.Substring(0, bySpeakers.Length - 2);
                     }
+                    activity.BySpeakers = bySpeakers;
 
                     // Groups by local calendar day, for example "March 05". Because the input is
                     // sorted, the groups appear in date order.
                     var title = activity.StartTime.LocalDateTime.ToString("MMMM dd");
 
-                    var r = _sortedActivities.Where(x => x.Title == title).FirstOrDefault();
+                    var r = sortedActivities.Where(x => x.Title == title).FirstOrDefault();
                     if (r == null)
                     {
-                        _sortedActivities.Add(new GroupedActivities() { Title = title });
-                        r = _sortedActivities.Last();
+                        sortedActivities.Add(new GroupedActivities() { Title = title });
+                        r = sortedActivities.Last();
                     }
                    r.Add(activity);
 
@@ -185,10 +184,9 @@ namespace Cytazo.Apps.ViewModels
 
 
         /// <summary>
-        /// Publishes the collection built by UpdateList, then clears the field so the next render
-        /// starts from a new one.
+        /// Publishes the collection that UpdateList built for the same render.
         /// </summary>
-        private void UpdateUI()
+        private void UpdateUI(ObservableCollection<GroupedActivities> sortedActivities)
         {
             // Both lists come from every activity and ignore the passed-session filter.
             ActivitiesWithSpeakers = App.Context.CurrentConference.Activities
@@ -197,11 +195,9 @@ namespace Cytazo.Apps.ViewModels
             OnPropertyChanged("Activities");
             OnPropertyChanged("ActivitiesWithSpeakers");
 
-            SortedActivities = _sortedActivities;
+            SortedActivities = sortedActivities;
             OnPropertyChanged("SortedActivities");
 
-            _sortedActivities = null;
-            
             DependencyService.Get<IDialogService>().HideLoading();
         }
 
