@@ -166,10 +166,17 @@ namespace Cytazo.Apps.Tests
 		}
 
 		[Fact]
-		public void Push_message_alerts_in_the_foreground_also_notifies_in_the_background_and_a_saved_one_shows_at_start()
+		public void Push_message_alerts_in_the_foreground_also_notifies_in_the_background_and_one_missed_at_login_shows_at_start()
 		{
-			Enter();
+			// On the login page no alert can show: the message is saved and notified, and the next start shows it once.
+			Launch();
+			Page<LoginView>();
 			var posted = NotificationManagerCompat.Posted.Count;
+			Xamarin.Forms.Forms.Context.SendBroadcast(new Intent(Gcm.GcmClient.ActionReceive).PutExtra("message", "Missed: lunch at noon"));
+			Until(() => NotificationManagerCompat.Posted.Skip(posted).Any(p => p.Notification.ContentText == "Missed: lunch at noon"), "the missed message notified");
+
+			Enter();
+			posted = NotificationManagerCompat.Posted.Count;
 			Xamarin.Forms.Forms.Context.SendBroadcast(new Intent(Gcm.GcmClient.ActionReceive).PutExtra("message", "Doors open"));
 			Alert("Doors open");
 			Assert.Equal(posted, NotificationManagerCompat.Posted.Count);
@@ -181,8 +188,6 @@ namespace Cytazo.Apps.Tests
 			Alert("Keynote moved");
 			Android.App.Application.ResumeCurrent();
 
-			// A message the service could not show is saved as its catch does; the next start shows it once.
-			SaveAndLoad.SaveTextFromAndroid("push.txt", "Missed: lunch at noon");
 			var shown = AlertDialog.Shown.Count;
 			Launch();
 			Until(() => AlertDialog.Shown.Skip(shown).Any(d => d.Message == "Missed: lunch at noon"), "the saved message");
@@ -212,8 +217,9 @@ namespace Cytazo.Apps.Tests
 			dialog.HideLoading();
 			Assert.Null(AndHUD.Shared.Current);
 
+			var held = MediaPlayer.Held;
 			DependencyService.Get<IAudioPlayer>().PlayClick();
-			Assert.Equal(Resource.Raw.Click_sound, MediaPlayer.Played.Last());
+			Assert.Equal((Resource.Raw.Click_sound, held), (MediaPlayer.Played.Last(), MediaPlayer.Held));
 
 			var ticks = 0;
 			var timer = DependencyService.Get<INativeTimer>();

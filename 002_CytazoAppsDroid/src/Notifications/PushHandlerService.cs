@@ -114,25 +114,38 @@ namespace Cytazo.Apps.Droid.Notifications
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
-                                        await App.Context.DisplayAlet("Notification", messageText, "Ok");
-
+                                        try
+                                        {
+                                            await App.Context.DisplayAlet("Notification", messageText, "Ok");
+                                        }
+                                        catch (System.Exception)
+                                        {
+                                            SaveAndLoad.SaveTextFromAndroid("push.txt", messageText);
+                                            CreateNotification(messageText);
+                                        }
                                     });
                                 }
                                 else
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
-                                        await App.Context.DisplayAlet("Notification", messageText, "Ok");
-
+                                        try
+                                        {
+                                            await App.Context.DisplayAlet("Notification", messageText, "Ok");
+                                        }
+                                        catch (System.Exception)
+                                        {
+                                            SaveAndLoad.SaveTextFromAndroid("push.txt", messageText);
+                                        }
                                     });
                                     CreateNotification(messageText);
                                 }
                             }
                             catch (System.Exception)
                             {
-                                // If showing the message fails, the text is written to push.txt so
-                                // that LoadText can show it on the next start, and a notification
-                                // is still posted.
+                                // If showing the message fails, here or on the main thread, the
+                                // text is written to push.txt so that LoadText can show it on the
+                                // next start, and a notification is still posted.
                                 SaveAndLoad.SaveTextFromAndroid("push.txt", messageText);
                                 CreateNotification(messageText);
                             }

@@ -8,18 +8,20 @@ namespace Cytazo.Apps.Droid.Providers
     internal class AudioPlayer : IAudioPlayer
     {
         /// <summary>
-        /// Each call creates a new player and plays the click sound; both methods use the same
-        /// sound.
+        /// Each call creates a new player, released once it has played, and plays the click sound;
+        /// both methods use the same sound.
         /// </summary>
         public void PlayClick()
         {
             var player = MediaPlayer.Create(Forms.Context, Resource.Raw.Click_sound);
+            player.Completion += (s, e) => player.Release();
             player.Start();
         }
 
         public void PlayNotification()
         {
             var player = MediaPlayer.Create(Forms.Context, Resource.Raw.Click_sound);
+            player.Completion += (s, e) => player.Release();
             player.Start();
         }
     }

@@ -115,8 +115,10 @@ namespace Cytazo.Apps.Droid.Providers
                     break;
                 case ".jpg": // Images
                 case ".jpeg":
-                case ".png":
                     mimeType = "image/jpeg";
+                    break;
+                case ".png":
+                    mimeType = "image/png";
                     break;
                 case ".pptx":
                     mimeType = "application/vnd.openxmlformats-officedocument.presentationml.presentation";

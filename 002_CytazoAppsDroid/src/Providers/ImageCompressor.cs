@@ -134,7 +134,7 @@ namespace Cytazo.Apps.Droid.Providers
                     }
 
                     // The source is deleted only after the copy succeeds; any failure returns an
-                    // empty string and keeps it.
+                    // empty string and keeps it. The stream is disposed either way.
                     File.Delete(path);
                     fs.Dispose();
 
@@ -142,6 +142,7 @@ namespace Cytazo.Apps.Droid.Providers
                 }
                 catch (Exception e)
                 {
+                    fs.Dispose();
                     return "";
                 }
             });

@@ -43,7 +43,8 @@ namespace Cytazo.Apps.Droid.Providers
 
             _timeInSeconds = timeInSeconds;
 
-            // Starting again without stopping replaces the old timer while it keeps running.
+            // Starting again stops the old timer before it is replaced.
+            StopTimer();
             _t = new Timer(timeInSeconds * 1000); 
 
             _t.Elapsed += _t_Elapsed;

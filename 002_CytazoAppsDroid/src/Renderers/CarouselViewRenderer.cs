@@ -15,7 +15,7 @@ using CarouselView = Cytazo.Apps.Views.CustomViews.CarouselView;
 [assembly: Xamarin.Forms.ExportRenderer(typeof(Cytazo.Apps.Views.CustomViews.CarouselView), typeof(Cytazo.Apps.Droid.Renderers.CarouselViewRenderer))]
 namespace Cytazo.Apps.Droid.Renderers
 {
-    public class CarouselViewRenderer : ViewRenderer<Xamarin.Forms.ScrollView, Android.Widget.ScrollView>
+    public class CarouselViewRenderer : ViewRenderer<Xamarin.Forms.ScrollView, Android.Widget.HorizontalScrollView>
     {
         private int _prevScrollX;
         private bool _disposed;
@@ -24,7 +24,7 @@ namespace Cytazo.Apps.Droid.Renderers
         private Timer _deltaXResetTimer;
         private Timer _scrollStopTimer;
         private Timer _indexTimer;
-        private Android.Widget.ScrollView _scrollView;
+        private Android.Widget.HorizontalScrollView _scrollView;
 
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.ScrollView> e)
         {
@@ -50,11 +50,24 @@ namespace Cytazo.Apps.Droid.Renderers
 
             var carouselView = (CarouselView)Element;
 
-            _scrollView = new Android.Widget.ScrollView(Forms.Context);
+            _scrollView = new Android.Widget.HorizontalScrollView(Forms.Context);
             _scrollView.HorizontalScrollBarEnabled = false;
             _scrollView.Touch += HScrollViewTouch;
 
             SetNativeControl(_scrollView);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // The timers are stopped with the renderer, so none fires on a disposed element.
+            if (disposing && !_disposed)
+            {
+                _disposed = true;
+                _indexTimer?.Dispose();
+                _deltaXResetTimer?.Dispose();
+                _scrollStopTimer?.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnDraw(Canvas canvas)

@@ -14,17 +14,25 @@ namespace Cytazo.Apps.Droid.Renderers
 {
     public class DisposeMapRenderer : MapRenderer
     {
+        bool _disposed;
+
 public DisposeMapRenderer()
 {}
 
  /// <summary>
- /// Runs the MapView through its pause and destroy lifecycle calls before disposing it.
+ /// Runs the MapView, if there is one, through its pause and destroy lifecycle calls before
+ /// disposing it, once, and then disposes the base renderer.
  /// </summary>
  protected override void Dispose(bool disposing)
         {
-            (Control as MapView).OnPause();
-            (Control as MapView).OnDestroy();
-            (Control as MapView).Dispose();
+            if (disposing && !_disposed && Control != null)
+            {
+                _disposed = true;
+                (Control as MapView).OnPause();
+                (Control as MapView).OnDestroy();
+                (Control as MapView).Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -181,9 +181,9 @@ namespace Android.Widget
 		public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
 	}
 
-	public class ScrollView : Android.Views.View
+	public class HorizontalScrollView : Android.Views.View
 	{
-		public ScrollView(Context context) : base(context)
+		public HorizontalScrollView(Context context) : base(context)
 		{
 		}
 
@@ -391,14 +391,30 @@ namespace Android.Media
 {
 	public class MediaPlayer : Java.Lang.Object
 	{
-		// The raw resource ids started, in order: the stand-in has no speaker.
+		// The raw resource ids started, in order: the stand-in has no speaker, so a sound completes as it starts.
 		public static ConcurrentQueue<int> Played { get; } = new ConcurrentQueue<int>();
 
+		// Players created and not yet released.
+		public static int Held => _held;
+
+		static int _held;
 		int _resid;
 
-		public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { _resid = resid };
+		public event EventHandler Completion;
 
-		public void Start() => Played.Enqueue(_resid);
+		public static MediaPlayer Create(Context context, int resid)
+		{
+			System.Threading.Interlocked.Increment(ref _held);
+			return new MediaPlayer { _resid = resid };
+		}
+
+		public void Start()
+		{
+			Played.Enqueue(_resid);
+			Completion?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Release() => System.Threading.Interlocked.Decrement(ref _held);
 	}
 
 	public enum Orientation
