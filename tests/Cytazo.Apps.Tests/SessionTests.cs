@@ -311,7 +311,7 @@ namespace Cytazo.Apps.Tests
 			ListView Alternatives() => OnMain(() => ((Grid)((ContentPage)Shown).Content).Children.OfType<ListView>().Single());
 
 			var vm = Open(single);
-			Assert.Equal((true, false), (vm.Alternativesisible, vm.TextAnswerVisible));
+			Assert.Equal((true, false), (vm.AlternativesVisible, vm.TextAnswerVisible));
 			TapRow(Alternatives(), 0);
 			TapRow(Alternatives(), 0);
 			Assert.All(vm.Alternatives, a => Assert.False(a.Selected));
@@ -335,7 +335,7 @@ namespace Cytazo.Apps.Tests
 			Assert.Equal(HttpStatusCode.InternalServerError, Call(HttpMethod.Post, Url(multi), token, Answer(multi)).StatusCode);
 
 			vm = Open(text);
-			Assert.Equal((false, true), (vm.Alternativesisible, vm.TextAnswerVisible));
+			Assert.Equal((false, true), (vm.AlternativesVisible, vm.TextAnswerVisible));
 			OnMain(() => vm.TextAnswer = "More on testing");
 			Tap(vm.SendAnswerCommand);
 			Alert("The speaker has received your answer");

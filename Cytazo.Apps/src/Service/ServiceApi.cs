@@ -116,7 +116,7 @@ namespace Cytazo.Apps.Service
 
 		internal async Task<bool> RateActivityAsUser (int rating, int activityId)
 		{
-			var url = _httpClient.BaseAddress + "api/events/" + App.Context.CurrentConference.EventId.ToString () + "/activities/" + (activityId).ToString () + "/rating/" + App.Context.CurrentUser.UserId;
+			var url = _httpClient.BaseAddress + "api/events/" + App.Context.CurrentConference.EventId.ToString () + "/activities/" + activityId.ToString () + "/rating/" + App.Context.CurrentUser.UserId;
 
 			HttpRequestMessage message = new HttpRequestMessage ();
 			message.Headers.Accept.Add (new MediaTypeWithQualityHeaderValue ("application/json"));
@@ -516,12 +516,12 @@ namespace Cytazo.Apps.Service
 					throw new Exception ();
 				} else {
 					var json = await result.Content.ReadAsStringAsync ();
-					var task = await Task.Run<Event> (() => JsonConvert.DeserializeObject<Event> (json));
+					var model = await Task.Run<Event> (() => JsonConvert.DeserializeObject<Event> (json));
 					// Deserialization runs on the thread pool through Task.Run. The Etag is copied
 					// from the response headers afterwards, and this lookup throws when no ETag
 					// header is present.
-					task.Etag = result.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString ();
-					return task;
+					model.Etag = result.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString ();
+					return model;
 				}
 			} catch (Exception ex) {
 				RenewHttpClient ();
@@ -541,20 +541,20 @@ namespace Cytazo.Apps.Service
 
 			// The multipart boundary is fixed. All four crop fields are sent as 0 alongside the
 			// image.
-			MultipartFormDataContent _multipartContent = new MultipartFormDataContent ("----Winning");
-			_multipartContent.Add (new StringContent ("0"), "crop[height]");
-			_multipartContent.Add (new StringContent ("0"), "crop[width]");
-			_multipartContent.Add (new StringContent ("0"), "crop[x]");
-			_multipartContent.Add (new StringContent ("0"), "crop[y]");
+			MultipartFormDataContent multipartContent = new MultipartFormDataContent ("----Winning");
+			multipartContent.Add (new StringContent ("0"), "crop[height]");
+			multipartContent.Add (new StringContent ("0"), "crop[width]");
+			multipartContent.Add (new StringContent ("0"), "crop[x]");
+			multipartContent.Add (new StringContent ("0"), "crop[y]");
 			var imageContent = new ByteArrayContent (data);
 
 			// The file name is the user id plus ".jpg". The image part's Content-Type header is
 			// set after the part has been added to the multipart content.
-			_multipartContent.Add (imageContent, "avatar", App.Context.CurrentUser.UserId + ".jpg");
+			multipartContent.Add (imageContent, "avatar", App.Context.CurrentUser.UserId + ".jpg");
 			imageContent.Headers.Add ("Content-Type", "image/jpg");
 
 
-			message.Content = _multipartContent;
+			message.Content = multipartContent;
 
 			try {
 			

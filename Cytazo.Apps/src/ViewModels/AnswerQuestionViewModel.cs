@@ -29,7 +29,7 @@ namespace Cytazo.Apps.ViewModels
         public Color Accent1Color { get; set; }
         public Color Accent1TextColor { get; set; }
 
-        public bool Alternativesisible { get; set; }
+        public bool AlternativesVisible { get; set; }
         public bool TextAnswerVisible { get; set; }
         public string TextAnswer { get; set; }
 
@@ -50,27 +50,27 @@ namespace Cytazo.Apps.ViewModels
             switch (question.Type)
             {
                 case QuestionType.Undefined:
-                    Alternativesisible = true;
+                    AlternativesVisible = true;
                     TextAnswerVisible = false;
-                    OnPropertyChanged("Alternativesisible");
+                    OnPropertyChanged("AlternativesVisible");
                     OnPropertyChanged("TextAnswerVisible");
                     break;
                 case QuestionType.SingleAnswer:
-                    Alternativesisible = true;
+                    AlternativesVisible = true;
                     TextAnswerVisible = false;
-                    OnPropertyChanged("Alternativesisible");
+                    OnPropertyChanged("AlternativesVisible");
                     OnPropertyChanged("TextAnswerVisible");
                     break;
                 case QuestionType.MultiAnswer:
-                    Alternativesisible = true;
+                    AlternativesVisible = true;
                     TextAnswerVisible = false;
-                    OnPropertyChanged("Alternativesisible");
+                    OnPropertyChanged("AlternativesVisible");
                     OnPropertyChanged("TextAnswerVisible");
                     break;
                 case QuestionType.TextAnswer:
-                    Alternativesisible = false;
+                    AlternativesVisible = false;
                     TextAnswerVisible = true;
-                    OnPropertyChanged("Alternativesisible");
+                    OnPropertyChanged("AlternativesVisible");
                     OnPropertyChanged("TextAnswerVisible");
                     break;
             }
@@ -141,12 +141,12 @@ namespace Cytazo.Apps.ViewModels
         {
             if (_question.Type == QuestionType.SingleAnswer)
             {
-                bool temp = obj.Selected;
+                bool wasSelected = obj.Selected;
                 foreach (var item in _question.Alternatives)
                 {
                     item.Selected = false;
                 }
-                obj.Selected = !temp;
+                obj.Selected = !wasSelected;
 
             }
             else

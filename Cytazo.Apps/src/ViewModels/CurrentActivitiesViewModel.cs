@@ -14,7 +14,7 @@ namespace Cytazo.Apps.ViewModels
     /// </summary>
     public class CurrentActivitiesViewModel : Helpers.ViewModelBase
     {
-        bool isRefresing = false;
+        bool isRefreshing = false;
 
         /// <summary>
         /// This is a field, not a property, so XAML bindings cannot reach it.
@@ -23,10 +23,10 @@ namespace Cytazo.Apps.ViewModels
 
         public bool IsRefreshing
         {
-            get { return isRefresing; }
+            get { return isRefreshing; }
             set
             {
-                isRefresing = value;
+                isRefreshing = value;
                 OnPropertyChanged("IsRefreshing");
             }
         }

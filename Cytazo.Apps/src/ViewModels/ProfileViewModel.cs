@@ -36,7 +36,7 @@ namespace Cytazo.Apps.ViewModels
 
         public string ProfileImageSource { get; set; }
 
-        public bool ISIos { get; set; }
+        public bool IsIos { get; set; }
 
         public string EditIosText { get; set; }
 
@@ -96,7 +96,7 @@ namespace Cytazo.Apps.ViewModels
 
             if (Device.OS == TargetPlatform.iOS)
             {
-                ISIos = true;
+                IsIos = true;
                 EditIosText = "Edit";
 
             }

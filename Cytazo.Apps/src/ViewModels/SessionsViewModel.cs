@@ -123,20 +123,20 @@ namespace Cytazo.Apps.ViewModels
                 Conference = App.Context.CurrentConference;
                 // Each render fills a new collection, so it replaces every group rather than
                 // appending.
-                var temp = Conference.Activities;
+                var activities = Conference.Activities;
 
                 if(!showPassed)
                 {
                     // Keeps only sessions whose end time is still in the future, ordered by start
                     // time.
-                    temp = Conference.Activities
+                    activities = Conference.Activities
                         .Where(x => x.EndTime.ToLocalTime() > DateTime.Now.ToLocalTime())
                         .OrderBy(a => a.StartTime).ToList();
                 }
                 else
-                    temp = Conference.Activities.OrderBy(a => a.StartTime).ToList();
+                    activities = Conference.Activities.OrderBy(a => a.StartTime).ToList();
                 
-                foreach (var activity in temp)
+                foreach (var activity in activities)
                 {
 
                     // Built apart and set once, so that repeated or overlapping renders do not add
@@ -145,12 +145,12 @@ namespace Cytazo.Apps.ViewModels
 
                     foreach (var item in activity.SpeakerIdsKey)
                     {
-                        var s = App.Context.CurrentConference.Speakers
+                        var speaker = App.Context.CurrentConference.Speakers
                         .Where(c => c.SpeakerId == item.SpeakerId)
                         .FirstOrDefault();
                         // Speaker ids with no matching speaker are skipped.
-                        if (s != null)
-                            bySpeakers += s.FullName + ", ";
+                        if (speaker != null)
+                            bySpeakers += speaker.FullName + ", ";
                     }
 
 
@@ -165,13 +165,13 @@ namespace Cytazo.Apps.ViewModels
                     // sorted, the groups appear in date order.
                     var title = activity.StartTime.LocalDateTime.ToString("MMMM dd");
 
-                    var r = sortedActivities.Where(x => x.Title == title).FirstOrDefault();
-                    if (r == null)
+                    var group = sortedActivities.Where(x => x.Title == title).FirstOrDefault();
+                    if (group == null)
                     {
                         sortedActivities.Add(new GroupedActivities() { Title = title });
-                        r = sortedActivities.Last();
+                        group = sortedActivities.Last();
                     }
-                   r.Add(activity);
+                   group.Add(activity);
 
 
 

@@ -94,7 +94,7 @@ namespace Cytazo.Apps.ViewModels
             get
             {
                 return _loadAnnouncementsCommand ??
-                       (_loadAnnouncementsCommand = new Command(async () => await LoadAnouncements()));
+                       (_loadAnnouncementsCommand = new Command(async () => await LoadAnnouncements()));
             }
         }
 
@@ -124,14 +124,14 @@ namespace Cytazo.Apps.ViewModels
             await Task.WhenAll(
               GetTweetsAsync(),
               LoadUpcomingActivities(),
-              LoadAnouncements()
+              LoadAnnouncements()
             );
 
             this.IsBusy = false;
             OnPropertyChanged("IsBusy");
         }
 
-        async Task LoadAnouncements()
+        async Task LoadAnnouncements()
         {
             NoAnnouncements = false;
             OnPropertyChanged("NoAnnouncements");
@@ -157,16 +157,16 @@ namespace Cytazo.Apps.ViewModels
             UpcomingActivities.Clear();
             // The list is collapsed while loading, then resized to fit the new rows.
             _upcomingList.HeightRequest = 0;
-            List<ConferenceActivity> _activities = null;
+            List<ConferenceActivity> activities = null;
 
             await Task.Run(() => {
                 // Keeps only favourite activities that start after now, with the earliest first.
-                _activities = App.Context.CurrentConference.Activities.Where(x => x.StartTime > DateTime.Now && x.IsFavourite).OrderBy(x => x.StartTime).ToList();
+                activities = App.Context.CurrentConference.Activities.Where(x => x.StartTime > DateTime.Now && x.IsFavourite).OrderBy(x => x.StartTime).ToList();
             });
 
             // At most 10 are shown. A new collection is assigned, so the property change must be
             // raised for bindings to pick it up.
-            UpcomingActivities = new ObservableCollection<ConferenceActivity>(_activities.Take(10));
+            UpcomingActivities = new ObservableCollection<ConferenceActivity>(activities.Take(10));
             // Each row gets 100 units of height. For example, 4 sessions give 400.
             _upcomingList.HeightRequest = UpcomingActivities.Count * 100;
             OnPropertyChanged("UpcomingActivities");

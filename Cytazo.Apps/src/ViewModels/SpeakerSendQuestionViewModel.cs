@@ -21,10 +21,10 @@ namespace Cytazo.Apps.ViewModels
         StackLayout _alternativesLayout;
         StackLayout _resultLayout;
 
-        public SpeakerSendQuestionViewModel(SpeakerQuestion question,StackLayout altervativesLayout, StackLayout resultLayout)
+        public SpeakerSendQuestionViewModel(SpeakerQuestion question,StackLayout alternativesLayout, StackLayout resultLayout)
         {
             _resultLayout = resultLayout;
-            _alternativesLayout = altervativesLayout;
+            _alternativesLayout = alternativesLayout;
             SendQuestionCommand = new Command(SendQuestion);
             this.Question = question;
             RenderAlternatives();

@@ -24,7 +24,7 @@ namespace Cytazo.Apps.Views
             // opening the same modal form on the main thread.
             if (Device.OS == TargetPlatform.Android)
             {
-                fab.Clicked = (a, s) =>
+                fab.Clicked = (sender, e) =>
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                             {
@@ -39,7 +39,7 @@ namespace Cytazo.Apps.Views
                     Text = "Add Question",                    
                     Icon = "Add.png"
                 };
-                addButton.Clicked += (a, s) =>
+                addButton.Clicked += (sender, e) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {

@@ -34,7 +34,7 @@ namespace Cytazo.Apps.Views
 		/// Two-way binding lets a renderer or view model write the shadow state back.
 		/// </summary>
 		public static readonly BindableProperty ShowShadowProperty =
-			BindableProperty.Create<ApplicationView,bool>(carousel => carousel.ShowShadow, false, BindingMode.TwoWay, propertyChanged:(lol,oldV,newV)=>{});
+			BindableProperty.Create<ApplicationView,bool>(view => view.ShowShadow, false, BindingMode.TwoWay, propertyChanged:(bindable,oldV,newV)=>{});
 		public bool ShowShadow{
 			get { return (bool)GetValue(ShowShadowProperty); }
 			set {SetValue(ShowShadowProperty,value);}

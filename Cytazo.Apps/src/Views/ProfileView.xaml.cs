@@ -11,7 +11,7 @@ namespace Cytazo.Apps.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ProfileView : ContentPage
 	{
-		ToolbarItem clear;
+		ToolbarItem logout;
 		private ToolbarItem _refresh;
 		private Command EditProfileTappedCommand;
 
@@ -29,10 +29,10 @@ namespace Cytazo.Apps.Views
 
 			EditProfileTappedCommand = new Command(async () => await ToggleEditProfile());
 
-			clear = new ToolbarItem();
-			clear.Clicked += clear_Clicked;
-			clear.Text = "Logout";
-			ToolbarItems.Add(clear);
+			logout = new ToolbarItem();
+			logout.Clicked += logout_Clicked;
+			logout.Text = "Logout";
+			ToolbarItems.Add(logout);
 
 			// On Android the floating button toggles editing; elsewhere a tap on the editIos label
 			// does.
@@ -51,7 +51,7 @@ namespace Cytazo.Apps.Views
 
 		private void SetupFabClicked()
 		{
-			fab.Clicked = async (a, s) =>
+			fab.Clicked = async (sender, e) =>
 			{
 				await ToggleEditProfile();
 			};
@@ -113,7 +113,7 @@ namespace Cytazo.Apps.Views
 			_working = false;
 		}
 
-		void clear_Clicked(object sender, EventArgs e)
+		void logout_Clicked(object sender, EventArgs e)
 		{
 			App.Context.Logout();
 		}

@@ -80,7 +80,7 @@ namespace Cytazo.Apps.Views
             InitializeComponent();
             if (Device.OS == TargetPlatform.Android)
             {
-                fab.Clicked = (a, s) =>
+                fab.Clicked = (sender, e) =>
                 {
                     ViewModel.AnswerQuestion();
                 };
@@ -127,7 +127,7 @@ namespace Cytazo.Apps.Views
         /// Creates the FavouriteItem for this activity on first use. Storage errors are swallowed
         /// so the toggle still completes.
         /// </summary>
-        private void StoreFav(bool v)
+        private void StoreFav(bool favourite)
         {
             try
             {
@@ -137,13 +137,13 @@ namespace Cytazo.Apps.Views
                     item = new FavouriteItem
                     {
                         ActivityId = _activity.ActivityId,
-                        Favourite = v
+                        Favourite = favourite
                     };
                     App.Context.Storage.Upsert(item);
                 }
                 else
                 {
-                    item.Favourite = v;
+                    item.Favourite = favourite;
                     App.Context.Storage.Upsert(item);
                 }
             }

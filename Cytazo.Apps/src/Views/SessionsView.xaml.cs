@@ -36,7 +36,7 @@ namespace Cytazo.Apps.Views
             ToolbarItems.Add(_filter);
         }
 
-        private async void _filter_Clicked(object senderr, EventArgs eee)
+        private async void _filter_Clicked(object sender, EventArgs e)
         {
             // Ignores taps while a card is open. The flag is cleared once ShowAsync completes.
             if (_working)
@@ -51,9 +51,9 @@ namespace Cytazo.Apps.Views
                 FontSize = 22
             };
 
-            var swithcer = new Switch();
+            var switcher = new Switch();
 
-            var BoxView = new BoxView
+            var separator = new BoxView
             {
                 HeightRequest = 0.7,
                 BackgroundColor = Color.FromHex("#F5F5F5")
@@ -62,17 +62,17 @@ namespace Cytazo.Apps.Views
             // The key must already exist in Properties, since the indexer throws otherwise.
             // IsToggled is set before Toggled is hooked, so this initial value does not run the
             // handler.
-            swithcer.IsToggled = Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]);
-            swithcer.Toggled += Swithcer_Toggled;
+            switcher.IsToggled = Convert.ToBoolean(Application.Current.Properties["ShowPassedActivities"]);
+            switcher.Toggled += Switcher_Toggled;
 
-            var FilterByPassedEvents = new StackLayout { Orientation = StackOrientation.Horizontal };
-            FilterByPassedEvents.Children.Add(new Label
+            var filterByPassedEvents = new StackLayout { Orientation = StackOrientation.Horizontal };
+            filterByPassedEvents.Children.Add(new Label
             {
                 Text = "Show passed",
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.StartAndExpand
             });
-            FilterByPassedEvents.Children.Add(swithcer);
+            filterByPassedEvents.Children.Add(switcher);
 
             var cardPage = new CardPage
             {
@@ -86,8 +86,8 @@ namespace Cytazo.Apps.Views
                     Children =
                     {
                         lbl,
-                        BoxView,
-                        FilterByPassedEvents
+                        separator,
+                        filterByPassedEvents
                     }
                 }
             };
@@ -96,7 +96,7 @@ namespace Cytazo.Apps.Views
             _working = false;
         }
 
-        private void Swithcer_Toggled(object sender, ToggledEventArgs e)
+        private void Switcher_Toggled(object sender, ToggledEventArgs e)
         {
             try
             {
