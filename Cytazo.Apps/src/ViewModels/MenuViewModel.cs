@@ -69,7 +69,7 @@ namespace Cytazo.Apps.ViewModels
 
             // Unlike the other style colors, DrawerBackgroundColor has "#" prepended here, so it
             // is expected without a leading "#".
-            this.BgColor = (Color.FromHex("#" + App.Context.CurrentConference.Style.DrawerBackgroundColor));
+            this.BgColor = Color.FromHex("#" + App.Context.CurrentConference.Style.DrawerBackgroundColor);
 
             this.OnPropertyChanged("BgColor");
 

@@ -55,7 +55,7 @@ namespace Cytazo.Apps.ViewModels
 
         public ICommand ItemSelectedCommand;
 
-        public new int C
+        public int C
         {
             get
             {
@@ -130,7 +130,7 @@ namespace Cytazo.Apps.ViewModels
                     // Keeps only sessions whose end time is still in the future, ordered by start
                     // time.
                     activities = Conference.Activities
-                        .Where(x => x.EndTime.ToLocalTime() > DateTime.Now.ToLocalTime())
+                        .Where(x => x.EndTime.ToLocalTime() > DateTime.Now)
                         .OrderBy(a => a.StartTime).ToList();
                 }
                 else

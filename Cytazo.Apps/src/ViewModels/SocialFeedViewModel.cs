@@ -52,7 +52,7 @@ namespace Cytazo.Apps.ViewModels
 
             TweetHeader = "Tweets - #" + App.Context.CurrentConference.Hashtag;
             // Black is used when the conference has no accent colour.
-            SpinnerColor = SpinnerColor = Color.FromHex(App.Context.CurrentConference.Style.Accent1 ?? "#000000");
+            SpinnerColor = Color.FromHex(App.Context.CurrentConference.Style.Accent1 ?? "#000000");
             GetTweetsCommand = new Command(async () => await GetTweetsAsync());
             Tweets = new ObservableCollection<TweetPCL>();
             UpcomingActivities = new ObservableCollection<ConferenceActivity>();

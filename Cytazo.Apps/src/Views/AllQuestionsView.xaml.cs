@@ -12,7 +12,7 @@ namespace Cytazo.Apps.Views
     {
         public AllQuestionsView()
         {
-            Title = $"Q & A";
+            Title = "Q & A";
 
             // The view model is set before InitializeComponent so the XAML bindings resolve
             // against it, and _vm reads it back; reassigning BindingContext would change which

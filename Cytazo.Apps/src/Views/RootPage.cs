@@ -86,12 +86,11 @@ namespace Cytazo.Apps.Views
 
         public async void NavigateToRoot(Page page)
         {
-            var fuck = new ViewModelBase();
             if (Device.OS == TargetPlatform.Android)
             {
                 // Android gets the nav bar colour by message, and its bar text is always white
                 // instead of using NavBarTextColor.
-                MessagingCenter.Send(fuck, "ChangeAndroidcolor", App.Context.CurrentConference.Style.NavBarColor);
+                MessagingCenter.Send(new ViewModelBase(), "ChangeAndroidcolor", App.Context.CurrentConference.Style.NavBarColor);
 
                 Detail = new ApplicationView(page)
                 {

@@ -28,7 +28,7 @@ namespace Cytazo.Apps.Views
             _filter = new ToolbarItem
             {
                 Text = "Filter",
-                Icon = Device.OS == TargetPlatform.Android ? (FileImageSource)"FilterIcon.png" : (FileImageSource)"Filter.png"
+                Icon = Device.OS == TargetPlatform.Android ? "FilterIcon.png" : "Filter.png"
             };
 
             _filter.Clicked += _filter_Clicked;
