@@ -43,8 +43,6 @@ namespace Cytazo.Apps.Droid.Providers
             client.DownloadFileCompleted += Client_DownloadFileCompleted;
 
 
-            string root = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-
             string myDir = Android.OS.Environment.ExternalStorageDirectory.Path;
 
             _localPath = Path.Combine(myDir, _fileName);
@@ -128,9 +126,9 @@ namespace Cytazo.Apps.Droid.Providers
                     break;    
             }
 
-            Java.IO.File _file = new Java.IO.File(path);
-            _file.SetReadable(true);
-            Android.Net.Uri uri = Android.Net.Uri.FromFile(_file);
+            Java.IO.File file = new Java.IO.File(path);
+            file.SetReadable(true);
+            Android.Net.Uri uri = Android.Net.Uri.FromFile(file);
             Intent intent = new Intent(Intent.ActionView);
             intent.SetDataAndType(uri, mimeType);
             // NewTask is required because the activity is started from a context that may not be

@@ -68,12 +68,11 @@ namespace Cytazo.Apps.Droid.Providers
         private async Task<Bitmap> RotateImage(string filePath, int rotation)
         {
             var bitmap = await BitmapFactory.DecodeFileAsync(filePath);
-            var source = bitmap;
             var matrix = new Matrix();
             matrix.PostRotate(rotation); // 90, 180, 270
-            var rotatedBitmap = Bitmap.CreateBitmap(source, 0, 0, source.Width, source.Height, matrix, true);
-            source.Recycle();
-            source.Dispose();
+            var rotatedBitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+            bitmap.Recycle();
+            bitmap.Dispose();
 
             return rotatedBitmap;
         }

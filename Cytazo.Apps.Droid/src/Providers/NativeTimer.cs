@@ -10,7 +10,7 @@ namespace Cytazo.Apps.Droid.Providers
     /// </summary>
     public class NativeTimer : INativeTimer
     {
-        private Timer _t;
+        private Timer _timer;
         private int _timeInSeconds;
 
         public event EventHandler<EventArgs> TimerElapsed;
@@ -26,9 +26,9 @@ namespace Cytazo.Apps.Droid.Providers
         /// </summary>
         public void ResetTimer()
         {
-            if (_t != null)
+            if (_timer != null)
             {
-                _t.Dispose();
+                _timer.Dispose();
                 StartTimer(_timeInSeconds);
             }
         }
@@ -45,27 +45,27 @@ namespace Cytazo.Apps.Droid.Providers
 
             // Starting again stops the old timer before it is replaced.
             StopTimer();
-            _t = new Timer(timeInSeconds * 1000); 
+            _timer = new Timer(timeInSeconds * 1000); 
 
-            _t.Elapsed += _t_Elapsed;
+            _timer.Elapsed += Timer_Elapsed;
 
-            _t.Enabled = true;
+            _timer.Enabled = true;
 
         }
 
-        void _t_Elapsed(object sender, ElapsedEventArgs e)
+        void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             TimerElapsed?.Invoke(this, EventArgs.Empty);
         }
 
         public void StopTimer()
         {
-            if (_t != null)
+            if (_timer != null)
             {
-                _t.Elapsed -= _t_Elapsed;
-                _t.Stop();
-                _t.Dispose();
-                _t = null;
+                _timer.Elapsed -= Timer_Elapsed;
+                _timer.Stop();
+                _timer.Dispose();
+                _timer = null;
             }
         }
     }

@@ -48,8 +48,6 @@ namespace Cytazo.Apps.Droid.Renderers
             _scrollStopTimer = new Timer(200) { AutoReset = false };
             _scrollStopTimer.Elapsed += (sender, args) => UpdateSelectedIndex();
 
-            var carouselView = (CarouselView)Element;
-
             _scrollView = new Android.Widget.HorizontalScrollView(Forms.Context);
             _scrollView.HorizontalScrollBarEnabled = false;
             _scrollView.Touch += HScrollViewTouch;

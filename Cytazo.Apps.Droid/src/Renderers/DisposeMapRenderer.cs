@@ -28,9 +28,9 @@ public DisposeMapRenderer()
             if (disposing && !_disposed && Control != null)
             {
                 _disposed = true;
-                (Control as MapView).OnPause();
-                (Control as MapView).OnDestroy();
-                (Control as MapView).Dispose();
+                Control.OnPause();
+                Control.OnDestroy();
+                Control.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -19,11 +19,11 @@ namespace Cytazo.Apps.Droid.Renderers
             // Styling applies only once both a native control and a new element exist.
             if (Control != null && e.NewElement != null)
             {
-                var l = (LoginEntry)Element;
+                var entry = (LoginEntry)Element;
                 // With no background there is no default underline, so the entry is borderless.
                 Control.SetBackgroundDrawable(null);
                 // GravityFlags.Center centers the text both horizontally and vertically.
-                if(l.CenterText)
+                if(entry.CenterText)
                     Control.Gravity = GravityFlags.Center;
             }
         }

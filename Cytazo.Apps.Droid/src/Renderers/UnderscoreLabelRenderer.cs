@@ -17,7 +17,6 @@ namespace Cytazo.Apps.Droid.Renderers
             base.OnElementChanged(e);
 
             // Underlines the native text view through its paint flags, replacing any flags it had.
-            var label = (UnderScoreLabel)Element;
             Control.PaintFlags = PaintFlags.UnderlineText;
         }
     }
