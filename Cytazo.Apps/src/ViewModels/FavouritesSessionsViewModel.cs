@@ -36,13 +36,16 @@ namespace Cytazo.Apps.ViewModels
 
         public ObservableCollection<GroupedActivities> SortedActivities { get; set; }
 
-        private async void Render()
+        Task _rendering = Task.CompletedTask;
+
+        private void Render()
         {
             // Each render builds its own collection off the UI thread, then hands it to the bound
             // property on the main thread so the view only sees a finished collection. With no
-            // favourites it stays empty, so no stale groups are kept.
+            // favourites it stays empty, so no stale groups are kept. Each render starts after the
+            // one before it, so the last one asked for is the last one shown.
             var sortedActivities = new ObservableCollection<GroupedActivities>();
-            await Task.Run(() => UpdateList(sortedActivities)).ContinueWith(s => Device.BeginInvokeOnMainThread(() => UpdateUI(sortedActivities)));
+            _rendering = _rendering.ContinueWith(r => UpdateList(sortedActivities)).ContinueWith(s => Device.BeginInvokeOnMainThread(() => UpdateUI(sortedActivities)));
         }
 
         private void UpdateUI(ObservableCollection<GroupedActivities> sortedActivities)

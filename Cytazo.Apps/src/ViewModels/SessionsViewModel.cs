@@ -93,14 +93,17 @@ namespace Cytazo.Apps.ViewModels
 
         }
 
+        Task _rendering = Task.CompletedTask;
+
         /// <summary>
         /// The list is built on a worker thread and UpdateUI then runs on the main thread. Each
-        /// render hands its own collection from one step to the other.
+        /// render hands its own collection from one step to the other, and starts after the one
+        /// before it, so the last render asked for is the last one shown.
         /// </summary>
-        async void Render(bool showPassed)
+        void Render(bool showPassed)
         {
             var sortedActivities = new ObservableCollection<GroupedActivities>();
-            await Task.Run(() =>
+            _rendering = _rendering.ContinueWith((r) =>
             {
                 UpdateList(showPassed, sortedActivities);
             }).ContinueWith((s) => {
