@@ -147,7 +147,7 @@ namespace Cytazo.Apps
 			return action;
 		}
 
-		public async Task<bool> DisplayAlet(string title, string message, string ok, string cancel = null)
+		public async Task<bool> DisplayAlert(string title, string message, string ok, string cancel = null)
 		{
 			// With no cancel text a one-button alert is shown and the result is always true.
 			if (string.IsNullOrEmpty (cancel)) {

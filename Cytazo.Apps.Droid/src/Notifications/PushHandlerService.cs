@@ -116,7 +116,7 @@ namespace Cytazo.Apps.Droid.Notifications
                                     {
                                         try
                                         {
-                                            await App.Context.DisplayAlet("Notification", messageText, "Ok");
+                                            await App.Context.DisplayAlert("Notification", messageText, "Ok");
                                         }
                                         catch (System.Exception)
                                         {
@@ -131,7 +131,7 @@ namespace Cytazo.Apps.Droid.Notifications
                                     {
                                         try
                                         {
-                                            await App.Context.DisplayAlet("Notification", messageText, "Ok");
+                                            await App.Context.DisplayAlert("Notification", messageText, "Ok");
                                         }
                                         catch (System.Exception)
                                         {

@@ -95,10 +95,10 @@ namespace Cytazo.Apps.Service
 				message.Method = new HttpMethod ("DELETE");
 			}
 			try {
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 				// Only 200 counts as success; any other status returns false without throwing.
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					// StatusCode: 200, Favorite Saved Successfully
 					return true;
 				} else {
@@ -131,21 +131,21 @@ namespace Cytazo.Apps.Service
 		
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 
 				// Both 204 and 200 mean the rating was stored. Every other status, including 500,
 				// yields false.
-				if (((int) respons.StatusCode) == 204) {
+				if (((int) response.StatusCode) == 204) {
 					return true;
 				}
 
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					return true;
 				}
 
-				if (((int) respons.StatusCode) == 500) {
+				if (((int) response.StatusCode) == 500) {
 					return false;
 				}
 
@@ -169,10 +169,10 @@ namespace Cytazo.Apps.Service
 			message.Method = new HttpMethod ("GET");
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 
 				// The status code is not checked, so an error body is handed to the deserializer
 				// as well. The method returns null only when an exception is thrown.
@@ -202,17 +202,17 @@ namespace Cytazo.Apps.Service
 			try {
 
 
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 
 				// Only 201 returns true; 500 and every other status return false.
-				if (((int) respons.StatusCode) == 201) {
+				if (((int) response.StatusCode) == 201) {
 					// 201, question was posted working.
 					return true;
 				}
 
-				if (((int) respons.StatusCode) == 500) {
+				if (((int) response.StatusCode) == 500) {
 					// 500, internal server error.
 					return false;
 				}
@@ -309,16 +309,16 @@ namespace Cytazo.Apps.Service
 
 			try {
 
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 				// 200 maps to Ok and 500 maps to AllreadyAnwered. Any other status leaves the
 				// default StatusCode of a new StatusResponse.
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					res.StatusCode = StatusCode.Ok;
 				}
 
-				if (((int) respons.StatusCode) == 500) {
+				if (((int) response.StatusCode) == 500) {
 					res.StatusCode = StatusCode.AllreadyAnwered;
 				}
 
@@ -343,17 +343,17 @@ namespace Cytazo.Apps.Service
 
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 				RegisterAccountResponse res;
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 				// The body is parsed before the status is checked, so a response body that is not
 				// JSON throws even when the status would have been an error.
 				res = JsonConvert.DeserializeObject<RegisterAccountResponse> (json) ?? new RegisterAccountResponse ();
 				// On 200 the parsed body is discarded and replaced by a new object that carries
 				// only Ok. On any other status the parsed body is kept and marked Error.
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					// 200, user was created.
 					res = new RegisterAccountResponse ();
 					res.StatusCode = StatusCode.Ok;
@@ -388,15 +388,15 @@ namespace Cytazo.Apps.Service
 			request.Content = new FormUrlEncodedContent (content);
 
 			try {
-				var respons = await _httpClient.SendAsync (request, Cancellation.Token);
+				var response = await _httpClient.SendAsync (request, Cancellation.Token);
 
 				LoginResponse res;
 
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 				// The body is deserialized whatever the status, so on failure the returned object
 				// holds whatever error fields the server sent.
 				res = JsonConvert.DeserializeObject<LoginResponse> (json) ?? new LoginResponse ();
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					// 200, user was logged in.
 					res.StatusCode = StatusCode.Ok;
 				} else {
@@ -618,12 +618,12 @@ namespace Cytazo.Apps.Service
 			message.Method = new HttpMethod ("GET");
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 
 				// The status is not checked before deserializing. The method returns null only
 				// when an exception is thrown.
-				var json = await respons.Content.ReadAsStringAsync ();
+				var json = await response.Content.ReadAsStringAsync ();
 
 				var item = JsonConvert.DeserializeObject<ActivityComment> (json);
 
@@ -647,11 +647,11 @@ namespace Cytazo.Apps.Service
 
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 				// Only 200 counts as the reset request being accepted; any other status, or a
 				// failure, gives false.
-				if (((int) respons.StatusCode) == 200) {
+				if (((int) response.StatusCode) == 200) {
 					return true;
 				}
 
@@ -705,11 +705,11 @@ namespace Cytazo.Apps.Service
 			message.Method = new HttpMethod ("DELETE");
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 
 				// Only a success status counts as deleted.
-				return respons.IsSuccessStatusCode;
+				return response.IsSuccessStatusCode;
 			} catch (Exception) {
 				RenewHttpClient ();
 
@@ -763,21 +763,21 @@ namespace Cytazo.Apps.Service
 			message.Method = new HttpMethod ("GET");
 			try {
 			
-				var respons = await _httpClient.SendAsync (message, Cancellation.Token);
+				var response = await _httpClient.SendAsync (message, Cancellation.Token);
 
 				// On 304 no body is read. The returned Event carries only the Etag, so callers
 				// must keep their cached event data and take just the Etag from it.
-				if (((int) respons.StatusCode) == 304) {
+				if (((int) response.StatusCode) == 304) {
 					// changed header etag, etag has not been changed on the server.
-					return new EventResult { Event = new Event { Etag = respons.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString () }, StatusCode = StatusCode.NotModified };
-				} else if (((int) respons.StatusCode) == 200) {
+					return new EventResult { Event = new Event { Etag = response.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString () }, StatusCode = StatusCode.NotModified };
+				} else if (((int) response.StatusCode) == 200) {
 					// changed header etag, we got some data.
-					var json = await respons.Content.ReadAsStringAsync ();
+					var json = await response.Content.ReadAsStringAsync ();
 					var model = JsonConvert.DeserializeObject<Event> (json);
 					// The response must carry an ETag header. The key is matched
 					// case-insensitively, and if the header is absent the lookup throws, which
 					// ends up in the catch below.
-					model.Etag = respons.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString ();
+					model.Etag = response.Headers.Where (x => x.Key.ToLower () == "etag").FirstOrDefault ().Value.FirstOrDefault ().ToString ();
 					return new EventResult { Event = model, StatusCode = StatusCode.Ok };
 				} else {
 					// use could not be authenticated here, throw exception

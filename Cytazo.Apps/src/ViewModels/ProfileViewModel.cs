@@ -234,7 +234,7 @@ namespace Cytazo.Apps.ViewModels
 			{
 				App.Context.IsTakingPhoto = false;
 				DependencyService.Get<IDialogService>().HideLoading();
-				await App.Context.DisplayAlet("Error", "Something went wrong, failed to change image", "Ok");
+				await App.Context.DisplayAlert("Error", "Something went wrong, failed to change image", "Ok");
 			}
 
 
@@ -287,7 +287,7 @@ namespace Cytazo.Apps.ViewModels
             {
                 App.Context.IsTakingPhoto = false;
                 DependencyService.Get<IDialogService>().HideLoading();
-                await App.Context.DisplayAlet("Error", "Something went wrong, failed to change image", "Ok");
+                await App.Context.DisplayAlert("Error", "Something went wrong, failed to change image", "Ok");
             }
 			// The picked file is disposed after the upload attempt, whether it succeeded or
 			// failed.
