@@ -163,7 +163,7 @@ namespace Cytazo.Apps.Tests
 
 		protected static void Tap(System.Windows.Input.ICommand command, object parameter = null) => OnMain(() => command.Execute(parameter));
 
-		/// <summary>An account made through the server's register route; the app itself registers in job 3.</summary>
+		/// <summary>An account made through the server's register route; the app's own sign-up is tested in StartAndAccountTests.</summary>
 		protected static (string Email, string Password) Account()
 		{
 			var email = $"attendee{Interlocked.Increment(ref _accounts)}-{Guid.NewGuid():N}@example.com";

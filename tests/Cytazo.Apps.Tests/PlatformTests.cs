@@ -1,4 +1,4 @@
-// Jobs 25 to 30: the screens no other screen opens (opened here as the app opens pages), push, resume, and the
+// The screens no other screen opens (opened here as the app opens pages), push, resume, and the
 // Android providers and renderers.
 using System;
 using System.Collections.Generic;

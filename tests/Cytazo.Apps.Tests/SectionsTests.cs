@@ -1,4 +1,4 @@
-// Jobs 8 to 17: the menu and its sections.
+// The menu and its sections.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 18 to 24: a session opened from the agenda; its comments, favourite, rating, files, calendar, the speaker's
+// A session opened from the agenda; its comments, favourite, rating, files, calendar, the speaker's
 // questions, and the live questions and event sync.
 using System;
 using System.Collections.Generic;

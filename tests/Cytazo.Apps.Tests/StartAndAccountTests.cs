@@ -1,4 +1,4 @@
-// Jobs 1 to 7: start and account.
+// Start and account.
 using System;
 using System.IO;
 using System.Linq;
